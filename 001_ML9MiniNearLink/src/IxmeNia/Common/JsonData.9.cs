@@ -1,0 +1,6 @@
+namespace IxmeNia.Common
+{
+    public static partial class JsonData
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using Newtonsoft.Json.Linq;
+using System.Threading.Tasks;
+
+namespace ML903NearLink.Common
+{
+	 public partial class Config
+    {
+        public static bool ReadConfig(string path, string file)
+        {
+            Task<bool> ssd = Task.Run(() =>
+            {
+                object dfds = GetJson(path);
+                user = dfds;
+                SaveParam(file, "");
+                return true;
+            });
+            // Blocks the caller until the task ends; a failure surfaces as an AggregateException,
+            // otherwise the result is always true.
+            return ssd.Result;
+            
+        }
+    }
+}

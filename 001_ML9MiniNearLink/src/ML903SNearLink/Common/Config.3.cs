@@ -1,0 +1,24 @@
+using System.Threading.Tasks;
+
+namespace ML903SNearLink.Common
+{
+    public partial class Config
+    {
+        public static object user { get; set; }
+
+        public static bool ReadConfig(string path, string file)
+        {
+            var bol = Task.Run(() =>
+            {
+                // The local shadows the static property, so the static is set explicitly below.
+                var user = GetJson(path);
+                Config.user = user;
+                SaveParam(file, "");
+                return true;
+            });
+            // Blocks the caller until the task finishes; an exception from GetJson or SaveParam
+            // surfaces here wrapped in AggregateException.
+            return bol.Result;
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Runtime.CompilerServices;
+using System.Security.Principal;
+using System.Threading.Tasks;
+using System.Windows;
+using ML903.Common;
+using TorroBex.Model;
+using Newtonsoft.Json;
+
+namespace TorroBex.Common
+{
+    public partial class Config
+    {
+        /// <summary>
+        /// Runs the load on a worker task but blocks the caller until it finishes, so the settings
+        /// are set before this returns.
+        /// </summary>
+        public static bool ReadConfig(string path,string file)
+        {
+            Task<bool> task = Task.Run(() =>
+            {
+                object obj = GetJson(path);
+                user = obj;
+                SaveParam(file, "");
+                return true;
+            });
+            // Result rethrows any failure from the task wrapped in an AggregateException.
+            return task.Result;
+        }
+    }
+}
