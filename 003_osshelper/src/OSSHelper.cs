@@ -6,7 +6,7 @@ namespace osshelper
 {
     public class OSSHelper
     {
-        private const string ENDPOINT = "https://oss-cn-beijing.aliyuncs.com";
+        private static readonly string ENDPOINT = Environment.GetEnvironmentVariable("OSS_ENDPOINT") ?? "https://oss-cn-beijing.aliyuncs.com";
         private const string ACCESSKEYID = "YOUR_ACCESS_KEY_ID";
         private const string ACCESSKEYSECRET = "YOUR_ACCESS_KEY_SECRET";
 
