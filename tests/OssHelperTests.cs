@@ -9,12 +9,7 @@ namespace Tests
 {
     public class OssHelperTests
     {
-        static readonly string Root = Mono.NewFolder();
-
-        static OssHelperTests()
-        {
-            Environment.SetEnvironmentVariable("OSS_ENDPOINT", Root);
-        }
+        static readonly string Root = Setup.StoreRoot;
 
         static string NewBucket()
         {

@@ -9,7 +9,7 @@ namespace ML9Driver
         private static List<CZNoti> notifications = new List<CZNoti>();
 
         //添加监听者
-        public static void Add(String name, Action<object> action) 
+        public static void Add(String name, Action<dynamic> action) 
         {
             notifications.Add(new CZNoti(name,action));
         }

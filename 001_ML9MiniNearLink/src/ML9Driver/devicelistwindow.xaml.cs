@@ -730,21 +730,26 @@ namespace ML9Driver
             });
             switch (tag)
             {
-                case "01":
-                    MainFrame.NavigationService.Navigate(new ML903NearLink.MainPage(device));
-                    break;
-                case "02":
-                    MainFrame.NavigationService.Navigate(new ML903SNearLink.MainPage(device));
-                    break;
-                case "03":
-                    MainFrame.NavigationService.Navigate(new ML9MiniNearLink.MainPage(device));
-                    break;
-                case "04":
-                    MainFrame.NavigationService.Navigate(new IxmeNia.MainPage(device));
-                    break;
-                case "05":
-                    MainFrame.NavigationService.Navigate(new TorroBex.MainPage(device));
-                    break;
+                // ML903NearLink is out of the build until issue 5, "ML903 NearLink (folder ML903NearLink, tag 01): its pages build and open from the device list" brings it in.
+                //case "01":
+                //    MainFrame.NavigationService.Navigate(new ML903NearLink.MainPage(device));
+                //    break;
+                // ML903SNearLink is out of the build until issue 7, "ML903 S NearLink (folder ML903SNearLink, tag 02): its pages build and open from the device list" brings it in.
+                //case "02":
+                //    MainFrame.NavigationService.Navigate(new ML903SNearLink.MainPage(device));
+                //    break;
+                // ML9MiniNearLink is out of the build until issue 9, "Zero ML9 (folder ML9MiniNearLink, tag 03): its pages build and open from the device list" brings it in.
+                //case "03":
+                //    MainFrame.NavigationService.Navigate(new ML9MiniNearLink.MainPage(device));
+                //    break;
+                // IxmeNia is out of the build until issue 11, "ML4 NearLink (folder IxmeNia, tag 04): its pages build and open from the device list" brings it in.
+                //case "04":
+                //    MainFrame.NavigationService.Navigate(new IxmeNia.MainPage(device));
+                //    break;
+                // TorroBex is out of the build until issue 13, "ML903se NearLink (folder TorroBex, tag 05): its pages build and open from the device list" brings it in.
+                //case "05":
+                //    MainFrame.NavigationService.Navigate(new TorroBex.MainPage(device));
+                //    break;
             }
         }
 

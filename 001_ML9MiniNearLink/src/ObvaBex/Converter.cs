@@ -1,4 +1,3 @@
-using TorroBex.Common;
 using System;
 using System.Globalization;
 using System.Text;

@@ -1,0 +1,12 @@
+namespace ML9Driver
+{
+    /// <summary>
+    /// A function a mouse button can be given: its name and the code sent to the mouse.
+    /// </summary>
+    public class PredefinedKey
+    {
+        public string id { get; set; }
+        public string name { get; set; }
+        public string code { get; set; }
+    }
+}
