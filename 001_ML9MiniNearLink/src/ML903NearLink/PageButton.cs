@@ -75,7 +75,7 @@ namespace ML903NearLink
         private static PageButton _instance;
         public Action<bool, bool> jump_action = null;
         private Button button_select;
-        private Dictionary<string, string> dic_escapes = new Dictionary<string, string>();
+        private Dictionary<string, string> dic_escapes;
         private List<String> listPredefine = new List<string>();
         private int curSelectKeyTag = 0;
         private List<System.Windows.Input.Key> listSystemKey = new List<System.Windows.Input.Key>();

@@ -6,7 +6,7 @@ namespace ML903NearLink.Common
     /// Resets button bindings on the shared Config.Configs.Param instance in place; nothing here
     /// persists the change, so saving is up to the caller.
     /// </summary>
-    public static class JsonData
+    public static partial class JsonData
     {
         public static void Default_MouseButton()
         {

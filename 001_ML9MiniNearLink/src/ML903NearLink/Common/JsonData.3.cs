@@ -1,12 +1,4 @@
 using HandyControl.Tools.Extension;
-using ML903NearLink.Pages;
-using ML903NearLink.Pages.L1;
-using ML903NearLink.Pages.L2;
-using ML903NearLink.Pages.L3;
-using ML903NearLink.Pages.L4;
-using ML903NearLink.Pages.L5;
-using ML903NearLink.Pages.L6;
-using Prism.Ioc;
 using System;
 using System.Threading.Tasks;
 
@@ -40,18 +32,17 @@ namespace ML903NearLink.Common
         {
             try
             {
-                MouseButtonData data = new MouseButtonData();//鼠标键位数据
-                data.deviceId = Config.CurrentDevice.mainDeviceInfo.deviceId;
+                int deviceId = Config.CurrentDevice.mainDeviceInfo.deviceId;//鼠标键位数据
                 // A deviceId of 0 means the mouse itself is not known, so the receiver's ID is
                 // used instead.
-                if (data.deviceId == 0)
+                if (deviceId == 0)
                 {
-                    data.deviceId = Config.CurrentDevice.dongleDeviceInfo.deviceId;
+                    deviceId = Config.CurrentDevice.dongleDeviceInfo.deviceId;
                 }
                 // Only one thread at a time may send the button packets.
                 lock (lockobj)//上锁进入为执行模式执行发包命令，不允许多线程同时调用该函数
                 {
-                    Task<string> ret = Task.Run(data.SetButton);
+                    Task<string> ret = Task.Run(() => WriteKeyConfig(deviceId));
                     // Blocks until SetButton finishes and returns its result; any exception comes
                     // back as its message text instead.
                     return ret.Result;

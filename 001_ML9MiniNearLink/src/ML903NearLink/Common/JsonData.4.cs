@@ -11,7 +11,6 @@ namespace ML903NearLink.Common
 {
     public static partial class JsonData
     {
-        public static ObservableCollection<MouseSensity> mouseSensities;
         public static string Set_Performance()
         {
             int deviceId = Config.CurrentDevice.mainDeviceInfo.deviceId;

@@ -13,10 +13,6 @@ namespace ML903NearLink.Common
     public static partial class JsonData
     {
         //导航菜单显示数据
-        public static ObservableCollection<MenuInfo> menuInfos;
-        public static ObservableCollection<RecordFiles> recordFiles;
-        public static bool interchange;
-        public static ObservableCollection<PredefinedKey> predefinedKeys;
         public static int MyProperty { get; set; }
         /// <summary>
         /// Sends a hex string to the device as a macro in pieces of at most 110 characters (55

@@ -1,6 +1,5 @@
 using HandyControl.Controls;
 using ML9Driver;
-using ML903Driver.Page;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,11 +8,8 @@ using System.Reflection;
 
 namespace ML903NearLink.Common
 {
-    public static class JsonData
+    public static partial class JsonData
     {
-        public static ObservableCollection<MouseSensity> mouseSensities;
-        public static ObservableCollection<Macro> mouseMacro;
-
         #region -init
         public static void Init_MouseSensity()
         {

@@ -1,4 +1,3 @@
-using my;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,8 +10,6 @@ namespace ML903NearLink.Common
 {
     public static partial class JsonData
     {
-        public static ObservableCollection<PresetText> mousePresetText = null;
-
         /// <summary>
         /// The list is always replaced by a new one, so anything bound to the old instance stops
         /// seeing changes.

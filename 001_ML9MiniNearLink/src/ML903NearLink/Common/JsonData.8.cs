@@ -1,4 +1,3 @@
-using ML903NearLink.Windows;
 using ML9Driver;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,7 @@ namespace ML903NearLink.Common
         /// a localized message if a macro is empty, otherwise a comma-joined list of failed parts,
         /// which is empty on success.
         /// </summary>
-        public async static Task<string> WriteKeyConfig()
+        public async static Task<string> WriteKeyConfig(int deviceId)
         {
             string result = string.Empty;
 
@@ -66,12 +65,15 @@ namespace ML903NearLink.Common
             // When swapping is enabled, the swap block is written only if both buttons are
             // swapped. Otherwise it is written only if both buttons have their normal titles.
             bool interchange = Config.Configs.Param.interchange.ToObject<bool>();
+            // A title is a language key or the text shown, as RefreshButtonTitle reads it.
+            string leftTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.left.title.ToString()) ?? Config.Configs.Param.left.title.ToString();
+            string rightTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.right.title.ToString()) ?? Config.Configs.Param.right.title.ToString();
 
             if (interchange)
             {
                 bool isLeftSwapped;
                 bool isRightSwapped;
-                if (Config.Configs.Param.left.title.ToString() == ML9Driver.Universal.LanguageString("button_right"))
+                if (leftTitle == ML9Driver.Universal.LanguageString("button_right"))
                 {
                     isLeftSwapped = true;
                 }
@@ -80,7 +82,7 @@ namespace ML903NearLink.Common
                     isLeftSwapped = false;
                 }
 
-                if (Config.Configs.Param.right.title.ToString() == ML9Driver.Universal.LanguageString("button_left"))
+                if (rightTitle == ML9Driver.Universal.LanguageString("button_left"))
                 {
                     isRightSwapped = true;
                 }
@@ -100,7 +102,7 @@ namespace ML903NearLink.Common
                     isMacroQR = true;
                 }
             }
-            else if (Config.Configs.Param.left.title.ToString() == ML9Driver.Universal.LanguageString("button_left") && Config.Configs.Param.right.title.ToString() == ML9Driver.Universal.LanguageString("button_right"))
+            else if (leftTitle == ML9Driver.Universal.LanguageString("button_left") && rightTitle == ML9Driver.Universal.LanguageString("button_right"))
             {
                 offset = (ushort)(offset + 3 * 1);
                 buf += "460300";
@@ -209,7 +211,7 @@ namespace ML903NearLink.Common
                     }
                     // Button numbers start at 1 and follow the position in keys, even when earlier
                     // entries were skipped.
-                    ret = HidMouseList.SetKeymap(WindowsChild.mainWindow.mouseInfo.deviceId, (byte)(i + 1), (byte)record_byte.Length, record_byte);
+                    ret = HidMouseList.SetKeymap(deviceId, (byte)(i + 1), (byte)record_byte.Length, record_byte);
                     LogHelper.logInfo(string.Format("宏 - result = key_set: {0}", ret));
                     await Task.Delay(Config.intervalSetDevice);
                     record_byte = null;
@@ -255,7 +257,7 @@ namespace ML903NearLink.Common
                 record_byte2[j / 2] =
                     Convert.ToByte(str.Substring(j, 2), 16);
             }
-            ret = HidMouseList.set_vendor_defined(WindowsChild.mainWindow.mouseInfo.deviceId, (byte)record_byte2.Length, record_byte2);
+            ret = HidMouseList.set_vendor_defined(deviceId, (byte)record_byte2.Length, record_byte2);
             // Only a negative return counts as a failure.
             if (ret < 0)
             {
