@@ -114,6 +114,62 @@ namespace Tests
         }
 
         [Fact]
+        public void DefaultButtons_ResetEveryKeyAndSendTheDefaultTable()
+        {
+            Config.Configs.Param.key_4.title = "A";
+            Config.Configs.Param.key_4.code = "000400";
+            Config.Configs.Param.left.macro_id = "7";
+
+            JsonData.Default_MouseButton();
+            Assert.Equal("", JsonData.Set_MouseButton());
+
+            Assert.Equal("button_backward", (string)Config.Configs.Param.key_4.title);
+            Assert.Equal("", (string)Config.Configs.Param.left.macro_id);
+            Assert.Equal(new[] { "set_vendor_defined 11 " + Models.Bytes("0733 460300 480801ffffff0000 480802ffffff0000 480803ffffff0000 480804ffffff0000 480805ffffff0000 480806ffffff0000") },
+                Models.HidCalls(Mouse));
+        }
+
+        [Fact]
+        public void DefaultPerformance_RestoresTheDpiLevelsAndSettings()
+        {
+            JsonData.Init_MouseSensity();
+            JsonData.mouseSensities[0].value = "400";
+            JsonData.Set_Performance();
+
+            JsonData.Default_Performance();
+
+            Assert.Equal("800", JsonData.mouseSensities[0].value);
+            Assert.Equal(2, (int)Config.Configs.Param.rateIndex);
+            Assert.Equal("800", JArray.Parse((string)User(1)["mousesensitys"])[0]["value"]);
+        }
+
+        [Fact]
+        public void PresetTextSave_WritesTheTextsIntoTheActiveProfile()
+        {
+            JsonData.mousePresetText = new System.Collections.ObjectModel.ObservableCollection<PresetText>
+            {
+                new PresetText { id = "3", title = "Hello", content = "Hello, world" }
+            };
+
+            JsonData.Save_MousePresetText();
+
+            var saved = JArray.Parse((string)User(1)["mousepresettext"]).Single();
+            Assert.Equal("Hello, world", (string)saved["content"]);
+        }
+
+        [Fact]
+        public void ImportProfile_ReplacesThatProfilesUserSettingsOnly()
+        {
+            var file = Path.Combine(Mono.NewFolder(), "saved.json");
+            File.WriteAllText(file, "{\"rateIndex\":5}");
+
+            Assert.True(Config.ReadConfig(file, "Profile 2"));
+
+            Assert.Equal(5, (int)User(2)["rateIndex"]);
+            Assert.Equal("{}", File.ReadAllText(Config.targetPath + "\\Profile1\\user.json").Trim());
+        }
+
+        [Fact]
         public void SaveMacro_WritesTheMacrosIntoTheActiveProfile()
         {
             JsonData.Init_MouseSensity();

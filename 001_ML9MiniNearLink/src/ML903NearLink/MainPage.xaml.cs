@@ -1,11 +1,8 @@
 using HandyControl.Controls;
-using HandyControl.Tools;
 using HandyControl.Tools.Extension;
 using Microsoft.Win32;
 using ML9Driver;
-using ML9Driver.Common.RegisterMap;
 using ML903NearLink.Common;
-using ML903NearLink.Properties;
 using MessageBoxDemo.Components;
 using System;
 using System.Diagnostics;
@@ -36,6 +33,11 @@ namespace ML903NearLink
 
         [DllImport("user32.dll", SetLastError = true)]
         private static extern void keybd_event(byte bVk, byte bScan, uint dwFlags, UIntPtr dwExtraInfo);
+        private static class KEYEVENTF
+        {
+            public const uint EXTENDEDKEY = 0x0001;
+            public const uint KEYUP = 0x0002;
+        }
         SideMenuItem sideMenuItem = null;
         int lastSelectIndex = 0;
         private bool isSetComplete = true;

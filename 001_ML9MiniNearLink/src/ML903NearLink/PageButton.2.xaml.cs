@@ -1,5 +1,4 @@
 using ML903NearLink.Common;
-using ML903NearLink.Model;
 using ML9Driver;
 using System;
 using System.Collections.Generic;

@@ -2,12 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.TextFormatting;
-using HandyControl.Data;
 using Microsoft.Win32;
 using ML903NearLink.Common;
-using ML903NearLink.Common.Models;
-using ML903NearLink.MLTK;
-using ML903NearLink.MLTK.Util;
 using MsgBox = System.Windows.MessageBox;
 
 namespace ML903NearLink;

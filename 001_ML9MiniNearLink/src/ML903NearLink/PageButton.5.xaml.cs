@@ -1,9 +1,5 @@
 using HandyControl.Controls;
-using HandyControl.Data;
-using ML903NearLink.ButtonDefine;
 using ML903NearLink.Common;
-using ML903NearLink.Model;
-using Prism.Commands;
 using System;
 using System.Linq;
 using System.Windows;

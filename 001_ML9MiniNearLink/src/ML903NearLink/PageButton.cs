@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using ML9Driver;
 using ML903NearLink.Common;
-using ML903NearLinkTest;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
 using HandyControl.Controls;
-using HandyControl.Data;
 using HandyControl.Tools.Extension;
 using ML903NearLink.Common;
-using ML903NearLink.Controls;
-using ML903NearLink.Manager;
 using ML9Driver;
 using Newtonsoft.Json.Linq;
 using System.Timers;

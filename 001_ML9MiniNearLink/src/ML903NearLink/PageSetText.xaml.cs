@@ -187,7 +187,7 @@ namespace ML903NearLink
                         Config.ReadConfig(dialog.FileName, cb2.SelectedValue.ToString());
                         // Only the active profile's data is reloaded. Importing over an inactive
                         // profile changes its files alone.
-                        if (Config.Configs.Module.module == cb2.SelectedValue)
+                        if (Config.Configs.Module.module.ToString() == cb2.SelectedValue.ToString().Substring(cb2.SelectedValue.ToString().Length - 1))
                         {
                             JsonData.Init();
                         }

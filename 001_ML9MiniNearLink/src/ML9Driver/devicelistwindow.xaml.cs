@@ -730,10 +730,9 @@ namespace ML9Driver
             });
             switch (tag)
             {
-                // ML903NearLink is out of the build until issue 5, "ML903 NearLink (folder ML903NearLink, tag 01): its pages build and open from the device list" brings it in.
-                //case "01":
-                //    MainFrame.NavigationService.Navigate(new ML903NearLink.MainPage(device));
-                //    break;
+                case "01":
+                    MainFrame.NavigationService.Navigate(new ML903NearLink.MainPage(device));
+                    break;
                 // ML903SNearLink is out of the build until issue 7, "ML903 S NearLink (folder ML903SNearLink, tag 02): its pages build and open from the device list" brings it in.
                 //case "02":
                 //    MainFrame.NavigationService.Navigate(new ML903SNearLink.MainPage(device));
