@@ -11,13 +11,13 @@ namespace Tests
     [Collection("ML903NearLink")]
     public class ML903NearLinkTests
     {
-        const int Mouse = 11;
+        readonly int Mouse;
 
         public ML903NearLinkTests()
         {
             Models.LayOut("ML903NearLink", Config.targetPath);
-            File.Delete(Setup.HidLog);
-            Config.CurrentDevice = Models.Device(Mouse);
+            Config.CurrentDevice = Models.Device();
+            Mouse = Config.CurrentDevice.mainDeviceInfo.deviceId;
             Assert.True(Config.ReadModuleName());
             Assert.True(Config.ReadConfig());
         }
@@ -32,7 +32,7 @@ namespace Tests
 
             Assert.Equal("", JsonData.Set_MouseButton());
 
-            Assert.Equal(new[] { "set_vendor_defined 11 " + Models.Bytes("0733 460300 480801ffffff0000 480802ffffff0000 480803ffffff0000 4808040004000000 480805ffffff0000 480806ffffff0000") },
+            Assert.Equal(new[] { $"set_vendor_defined {Mouse} " + Models.Bytes("0733 460300 480801ffffff0000 480802ffffff0000 480803ffffff0000 4808040004000000 480805ffffff0000 480806ffffff0000") },
                 Models.HidCalls(Mouse));
             Assert.Equal("000400", (string)User(1)["key_4"]["code"]);
         }
@@ -46,7 +46,7 @@ namespace Tests
 
             Assert.Equal("", JsonData.Set_MouseButton());
 
-            Assert.StartsWith("set_vendor_defined 11 " + Models.Bytes("0733 460301"), Models.HidCalls(Mouse).Single());
+            Assert.StartsWith($"set_vendor_defined {Mouse} " + Models.Bytes("0733 460301"), Models.HidCalls(Mouse).Single());
         }
 
         [Fact]
@@ -60,8 +60,8 @@ namespace Tests
             Assert.Equal("", JsonData.Set_MouseButton());
 
             var calls = Models.HidCalls(Mouse);
-            Assert.Equal("set_macro 11 0 0 10 00840014000004001e00", calls[0]);
-            Assert.Equal("set_keymap 11 5 " + Models.Bytes("1000770003"), calls[1]);
+            Assert.Equal($"set_macro {Mouse} 0 0 10 00840014000004001e00", calls[0]);
+            Assert.Equal($"set_keymap {Mouse} 5 " + Models.Bytes("1000770003"), calls[1]);
         }
 
         [Fact]
@@ -88,9 +88,9 @@ namespace Tests
             Assert.Equal("", JsonData.Set_Performance());
 
             var calls = Models.HidCalls(Mouse);
-            Assert.Equal("set_vendor_defined 11 " + Models.Bytes("012E 442C 02 0400 0C00 1000 2000 0000 0000 0000 00 01020304050607"
+            Assert.Equal($"set_vendor_defined {Mouse} " + Models.Bytes("012E 442C 02 0400 0C00 1000 2000 0000 0000 0000 00 01020304050607"
                 + "FF0000 19ABFF FFFF00 FF9BB4 000000 000000 000000"), calls[0]);
-            Assert.Equal("set_vendor_defined 11 " + Models.Bytes("0516 4C0301 4E0308 400304 0705030101 4208000000000000"), calls[1]);
+            Assert.Equal($"set_vendor_defined {Mouse} " + Models.Bytes("0516 4C0301 4E0308 400304 0705030101 4208000000000000"), calls[1]);
             var user = User(1);
             Assert.Equal(2, (int)user["levelIndex"]);
             Assert.Equal("400", JArray.Parse((string)user["mousesensitys"])[0]["value"]);
@@ -125,7 +125,7 @@ namespace Tests
 
             Assert.Equal("button_backward", (string)Config.Configs.Param.key_4.title);
             Assert.Equal("", (string)Config.Configs.Param.left.macro_id);
-            Assert.Equal(new[] { "set_vendor_defined 11 " + Models.Bytes("0733 460300 480801ffffff0000 480802ffffff0000 480803ffffff0000 480804ffffff0000 480805ffffff0000 480806ffffff0000") },
+            Assert.Equal(new[] { $"set_vendor_defined {Mouse} " + Models.Bytes("0733 460300 480801ffffff0000 480802ffffff0000 480803ffffff0000 480804ffffff0000 480805ffffff0000 480806ffffff0000") },
                 Models.HidCalls(Mouse));
         }
 

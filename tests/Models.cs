@@ -26,10 +26,13 @@ namespace Tests
                 File.Copy(file, targetPath + "\\" + Path.GetRelativePath(source, file).Replace('/', '\\'));
         }
 
-        public static DeviceConfig.Device Device(int mouseId) => new DeviceConfig.Device
+        private static int lastId = 10;
+
+        /// <summary>A wired mouse with an id of its own, so that its calls stand apart in the log.</summary>
+        public static DeviceConfig.Device Device() => new DeviceConfig.Device
         {
             name = "test mouse",
-            mainDeviceInfo = new DeviceConfig.DeviceInfo { deviceId = mouseId, workmode = 2, ver = "1.0.6.0" },
+            mainDeviceInfo = new DeviceConfig.DeviceInfo { deviceId = System.Threading.Interlocked.Increment(ref lastId), workmode = 2, ver = "1.0.6.0" },
             dongleDeviceInfo = new DeviceConfig.DeviceInfo()
         };
 

@@ -1,4 +1,3 @@
-using HandyControl.Data;
 using HandyControl.Tools.Extension;
 using Microsoft.CSharp.RuntimeBinder;
 using Microsoft.Win32;

@@ -4,8 +4,6 @@ namespace ML903SNearLink.Common
 {
     public partial class Config
     {
-        public static object user { get; set; }
-
         public static bool ReadConfig(string path, string file)
         {
             var bol = Task.Run(() =>

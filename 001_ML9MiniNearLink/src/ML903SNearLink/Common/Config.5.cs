@@ -61,17 +61,14 @@ namespace ML903SNearLink.Common
                     if (tag.Contains(Universal.LanguageString("button_profile")))
                     {
                         // Uses only the last character of tag as the profile number, so a tag
-                        // ending in "2" gives "Profile 2"; numbers of two or more digits are cut
+                        // ending in "2" gives "Profile2"; numbers of two or more digits are cut
                         // to their final digit.
-                        module = string.Format("{0}\\Profile {1}\\user.json",targetPath,tag[tag.Length-1]);
+                        module = string.Format("{0}\\Profile{1}\\user.json",targetPath,tag[tag.Length-1]);
                     }
                     else
                     {
                         string profile = Configs.Module.module.ToString();
                        
-                        // This path has no space before the number, unlike the tag branch, so both
-                        // forms point at different folders unless Configs.Module.module already
-                        // carries one.
                         module = targetPath + "\\Profile" + profile + "\\user.json";
                     }
                 }

@@ -1,6 +1,5 @@
 using Microsoft.Win32;
-using ML903SNearLink.Helper;
-using ML9Driver.Common.Config;
+using static ML9Driver.Common.Config;
 using Newtonsoft.Json;
 using Prism.Mvvm;
 using System;
@@ -16,6 +15,8 @@ namespace ML903SNearLink.Common
     public partial class Config
     {
         public static event EventHandler<PropertyChangedEventArgs> StaticPropertyChanged;
+        private static dynamic _Configs = new ML9Driver.ExtensionDynamicObject();
+        private static dynamic _user = new ML9Driver.ExtensionDynamicObject();
         public static List<string> records; //获取目录名
         public static Device CurrentDevice;
         public static bool isOpenMouse = false;//属于无线鼠还是有线鼠状态
@@ -39,7 +40,7 @@ namespace ML903SNearLink.Common
             }
         }
 
-        public static object user
+        public static dynamic user
         {
             get
             {

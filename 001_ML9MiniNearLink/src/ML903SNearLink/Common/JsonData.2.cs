@@ -4,7 +4,7 @@ using System.Windows;
 
 namespace ML903SNearLink.Common
 {
-    public static class JsonData
+    public static partial class JsonData
     {
         /// <summary>
         /// Puts the six buttons back to their default title and code and blanks each macro, loop

@@ -10,7 +10,6 @@ namespace ML903SNearLink.Common
 {
     public static partial class JsonData
     {
-        public static ObservableCollection<MouseSensity> mouseSensities;
 
         public static string Set_Performance()
         {

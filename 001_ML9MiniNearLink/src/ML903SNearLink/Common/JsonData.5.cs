@@ -149,13 +149,5 @@ namespace ML903SNearLink.Common
 				predefinedKeys.Add(pk);
 			}
 		}
-
-		public static ObservableCollection<MenuInfo> menuInfos;
-
-		public static ObservableCollection<RecordFiles> recordFiles;
-
-		public static bool interchange;
-
-		public static ObservableCollection<PredefinedKey> predefinedKeys;
 	}
 }

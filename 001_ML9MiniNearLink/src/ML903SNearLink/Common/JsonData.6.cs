@@ -10,7 +10,6 @@ namespace ML903SNearLink.Common
 {
     public static partial class JsonData
     {
-        public static ObservableCollection<MouseSensity> mouseSensities = null;
         public static void Init_MouseSensity()
         {
             mouseSensities = new ObservableCollection<MouseSensity>();
@@ -128,7 +127,6 @@ namespace ML903SNearLink.Common
             }
             return obj;
         }
-        public static ObservableCollection<Macro> mouseMacro = null;
         private static void Init_MouseMacro()
         {
             mouseMacro = new ObservableCollection<Macro>();

@@ -8,7 +8,6 @@ namespace ML903SNearLink.Common
 {
     public static partial class JsonData
     {
-        public static ObservableCollection<PresetText> mousePresetText;
         /// <summary>
         /// Rebuilds the list from the stored JSON array; each element is a name-to-value map turned
         /// into a PresetText by GetObject. A null setting leaves an empty list.

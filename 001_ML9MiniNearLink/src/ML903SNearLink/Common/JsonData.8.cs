@@ -1,6 +1,4 @@
 using HandyControl.Controls;
-using HandyControl.Data;
-using HidMouse;
 using ML9Driver;
 using Newtonsoft.Json;
 using System;
@@ -18,9 +16,9 @@ namespace ML903SNearLink.Common
         /// <summary>
         /// 发送按键数据包
         /// </summary>
-        /// <param name="device"></param>
+        /// <param name="deviceId"></param>
         /// <returns></returns>
-        public static Task<string> SendDataAsync(ML9Driver.Device device)
+        public static Task<string> Send_MouseButton(int deviceId)
         {
             // The whole upload runs on a thread pool task. It returns an empty string on success,
             // the empty-macro warning, or the joined failure names.
@@ -38,7 +36,7 @@ namespace ML903SNearLink.Common
                     {
                         Init_MouseMacro();
 
-                        foreach (MouseMacro data in mouseMacro)
+                        foreach (Macro data in mouseMacro)
                         {
                             if (data.title == Config.Configs.Param[keys[i]].title.ToString())
                             {
@@ -72,12 +70,16 @@ namespace ML903SNearLink.Common
                 string text = "";
                 ushort key_items_length = 0;
 
+                // A title is a language key or the text shown, as RefreshButtonTitle reads it.
+                string leftTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.left.title.ToString()) ?? Config.Configs.Param.left.title.ToString();
+                string rightTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.right.title.ToString()) ?? Config.Configs.Param.right.title.ToString();
+
                 // With swap enabled, only a full swap (left shows right, right shows left) writes
                 // the swap on entry plus left/right reset entries. num2 counts these as 3 entries.
                 if ((bool)Config.Configs.Param.interchange.ToObject<bool>())
                 {
-                    bool rightswap = Config.Configs.Param.left.title.ToString() == ML9Driver.Universal.LanguageString("button_right");
-                    bool leftswap = Config.Configs.Param.right.title.ToString() == ML9Driver.Universal.LanguageString("button_left");
+                    bool rightswap = leftTitle == ML9Driver.Universal.LanguageString("button_right");
+                    bool leftswap = rightTitle == ML9Driver.Universal.LanguageString("button_left");
 
                     if (rightswap & leftswap)
                     {
@@ -95,8 +97,8 @@ namespace ML903SNearLink.Common
                 {
                     // Without swap, the swap off entry is written only when both buttons keep
                     // their normal titles.
-                    if (Config.Configs.Param.left.title.ToString() == ML9Driver.Universal.LanguageString("button_left")
-                    && Config.Configs.Param.right.title.ToString() == ML9Driver.Universal.LanguageString("button_right")
+                    if (leftTitle == ML9Driver.Universal.LanguageString("button_left")
+                    && rightTitle == ML9Driver.Universal.LanguageString("button_right")
                     )
                     {
                         num2 += (ushort)3;
@@ -125,7 +127,7 @@ namespace ML903SNearLink.Common
                     {
                         Init_MouseMacro();
 
-                        foreach (MouseMacro data in mouseMacro)
+                        foreach (Macro data in mouseMacro)
                         {
                             if (data.title == Config.Configs.Param[keys[j]].title.ToString())
                             {
@@ -292,7 +294,7 @@ namespace ML903SNearLink.Common
                             array[i / 2] = Convert.ToByte(code.Substring(i, 2), 16);
                         }
                         // Key numbers on the device are one-based, so index j is sent as j + 1.
-                        int num9 = ML9Driver.HidMouseList.SetKeymap(device.deviceId, (byte)(j + 1), (byte)array.Length, array);
+                        int num9 = ML9Driver.HidMouseList.SetKeymap(deviceId, (byte)(j + 1), (byte)array.Length, array);
 
                         ML9Driver.LogHelper.logInfo(string.Format("宏 - result = key_set: {0}", num9));
 
@@ -340,7 +342,7 @@ namespace ML903SNearLink.Common
                     sendkeydata3[i / 2] = Convert.ToByte(text.Substring(i, 2), 16);
                 }
 
-                int num10 = ML9Driver.HidMouseList.set_vendor_defined(device.deviceId, (byte)sendkeydata3.Length, sendkeydata3);
+                int num10 = ML9Driver.HidMouseList.set_vendor_defined(deviceId, (byte)sendkeydata3.Length, sendkeydata3);
                 // A negative result means the combined packet failed. Individual macro key writes
                 // are only logged.
                 if (num10 < 0)
