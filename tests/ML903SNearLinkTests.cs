@@ -61,6 +61,43 @@ namespace Tests
         }
 
         [Fact]
+        public void ButtonsOk_SendsTheLeftRightSwap()
+        {
+            Config.Configs.Param.interchange = true;
+            Config.Configs.Param.left.title = "button_right";
+            Config.Configs.Param.right.title = "button_left";
+
+            Assert.Equal("", JsonData.Set_MouseButton());
+
+            Assert.StartsWith($"set_vendor_defined {Mouse} " + Models.Bytes("0733 460301"), Models.HidCalls(Mouse).Single());
+        }
+
+        [Fact]
+        public void DefaultButtons_ResetEveryKeyBeforeTheTableIsSent()
+        {
+            Config.Configs.Param.key_5.title = "B";
+            Config.Configs.Param.key_5.code = "000500";
+            Config.Configs.Param.key_5.preset_id = "3";
+
+            JsonData.Default_MouseButton();
+            Assert.Equal("", JsonData.Set_MouseButton());
+
+            Assert.Equal("button_forward", (string)Config.Configs.Param.key_5.title);
+            Assert.Equal("", (string)Config.Configs.Param.key_5.preset_id);
+            Assert.Equal("ffffff", (string)User(1)["key_5"]["code"]);
+        }
+
+        [Fact]
+        public void PresetTextSave_WritesTheTextsIntoTheActiveProfile()
+        {
+            JsonData.mousePresetText = new ObservableCollection<PresetText> { new PresetText { id = "3", title = "Hi", content = "Hi there" } };
+
+            JsonData.Save_MousePresetText();
+
+            Assert.Equal("Hi there", (string)JArray.Parse((string)User(1)["mousepresettext"]).Single()["content"]);
+        }
+
+        [Fact]
         public void SaveMacro_IsReadBackWhenTheButtonsAreSent()
         {
             JsonData.Init_MouseSensity();

@@ -1,7 +1,6 @@
 using HandyControl.Tools.Extension;
 using ML9Driver;
 using ML903SNearLink.Common;
-using ML903SNearLink.Common.Net_Protocol.Base;
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;

@@ -11,7 +11,6 @@ using System.Windows.Markup;
 using System.Windows.Threading;
 using ML903SNearLink.Common;
 using ML9Driver;
-using ML9Driver.CZUI;
 using MessageBoxDemo;
 using MessageBoxDemo.Components;
 

@@ -1,8 +1,5 @@
 using HandyControl.Controls;
 using ML903SNearLink.Common;
-using ML903SNearLink.Common.Config;
-using ML903SNearLink.Lang;
-using ML903SNearLink.Windows;
 using ML9Driver;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,12 +1,9 @@
 using ML903SNearLink.Common;
-using ML903SNearLink.Model;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using HandyControl.Data;
 using Newtonsoft.Json;
-using ML903SNearLink.Log;
 
 namespace ML903SNearLink
 {
@@ -15,7 +12,6 @@ namespace ML903SNearLink
     /// </summary>
     public partial class PageButton : Page
     {
-        public Action<bool, bool> jump_action;
 
         // Reset the startup options: command/exe selection and url
         private void InitTabStartup()

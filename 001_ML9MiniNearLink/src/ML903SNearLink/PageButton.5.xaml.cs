@@ -1,7 +1,6 @@
 using HandyControl.Controls;
 using System;
 using System.Windows.Media.Animation;
-using HandyControl.Data;
 using Window = System.Windows.Window;
 
 namespace ML903SNearLink

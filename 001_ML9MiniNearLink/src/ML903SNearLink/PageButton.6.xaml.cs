@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using PIE.ML903S;
 using HandyControl.Controls;
 using Microsoft.Win32;
 

@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using HandyControl.Data;
 using ML903SNearLink.Common;
 using System;
 using System.Linq;

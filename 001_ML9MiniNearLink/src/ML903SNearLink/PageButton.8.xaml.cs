@@ -1,7 +1,4 @@
 using ML903SNearLink.Common;
-using ML903SNearLink.Common.API;
-using HandyControl.Data;
-using Prism.Services.Dialogs;
 using System.Windows.Controls;
 
 namespace ML903SNearLink

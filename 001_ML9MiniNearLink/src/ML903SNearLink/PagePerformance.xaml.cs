@@ -1,4 +1,3 @@
-using HandyControl.Data;
 using ML903SNearLink.Common;
 using ML9Driver;
 using System;

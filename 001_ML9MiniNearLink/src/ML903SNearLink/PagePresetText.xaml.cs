@@ -5,11 +5,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using ML903SNearLink.Common;
-using ML903SNearLink.Models;
 using Microsoft.Win32;
 using ML9Driver;
 using MessageBoxDemo.Components;
-using ML903SNearLink.Dialogs;
 
 namespace ML903SNearLink
 {

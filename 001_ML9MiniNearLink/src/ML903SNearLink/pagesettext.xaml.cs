@@ -209,7 +209,7 @@ namespace ML903SNearLink
                         dynamic = module;
                         // Data is reloaded only when the imported profile is the active module, so
                         // importing into an inactive profile leaves the loaded data untouched.
-                        if (dynamic.module == this.cb2.SelectedValue)
+                        if (dynamic.module.ToString() == this.cb2.SelectedValue.ToString().Substring(this.cb2.SelectedValue.ToString().Length - 1))
                         {
                             JsonData.Init();
                         }

@@ -733,10 +733,9 @@ namespace ML9Driver
                 case "01":
                     MainFrame.NavigationService.Navigate(new ML903NearLink.MainPage(device));
                     break;
-                // ML903SNearLink is out of the build until issue 7, "ML903 S NearLink (folder ML903SNearLink, tag 02): its pages build and open from the device list" brings it in.
-                //case "02":
-                //    MainFrame.NavigationService.Navigate(new ML903SNearLink.MainPage(device));
-                //    break;
+                case "02":
+                    MainFrame.NavigationService.Navigate(new ML903SNearLink.MainPage(device));
+                    break;
                 // ML9MiniNearLink is out of the build until issue 9, "Zero ML9 (folder ML9MiniNearLink, tag 03): its pages build and open from the device list" brings it in.
                 //case "03":
                 //    MainFrame.NavigationService.Navigate(new ML9MiniNearLink.MainPage(device));
