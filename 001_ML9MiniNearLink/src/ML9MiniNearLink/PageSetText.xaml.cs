@@ -137,7 +137,7 @@ namespace ML9MiniNearLink
                         // Runs only after the user confirms, because the chosen profile's settings
                         // are overwritten.
                         Config.ReadConfig(dialog.FileName, cb2.SelectedValue.ToString());
-                        if(Config.Configs.Module.module == cb2.SelectedValue)
+                        if(Config.Configs.Module.module.ToString() == cb2.SelectedValue.ToString().Substring(cb2.SelectedValue.ToString().Length - 1))
                         {
                             JsonData.Init();
                         }

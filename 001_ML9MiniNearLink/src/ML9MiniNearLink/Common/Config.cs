@@ -26,6 +26,8 @@ namespace ML9MiniNearLink.Common
         /// 模块配置json静态对象
         /// </summary>
         public static event EventHandler<PropertyChangedEventArgs> StaticPropertyChanged;
+        private static dynamic _Configs = new ML9Driver.ExtensionDynamicObject();
+        private static dynamic _user = new ML9Driver.ExtensionDynamicObject();
         public static dynamic Configs
         {
             get{ return _Configs; }
@@ -39,7 +41,7 @@ namespace ML9MiniNearLink.Common
             }
         }
 
-        public static object user
+        public static dynamic user
         {
             get { return _user; }
             set

@@ -5,12 +5,6 @@ using Newtonsoft.Json.Converters;
 using Prism.Mvvm;
 using System.Security.Cryptography;
 using System.Windows;
-using ML9MiniNearLink.Domain;
-using ML9MiniNearLink.View;
-using ML9MiniNearLink.ViewModel;
-using ML9MiniNearLink.Window;
-using Prism.Ioc;
-using ML9Driver.Entity;
 
 namespace ML9MiniNearLink.Common
 {
@@ -18,7 +12,7 @@ namespace ML9MiniNearLink.Common
     /// Resets the shared mouse-button settings in Config.Configs.Param back to their defaults; it
     /// writes the shared object in place and touches nothing outside it.
     /// </summary>
-    public static class JsonData
+    public static partial class JsonData
     {
         public static void Default_MouseButton()
         {

@@ -1,4 +1,3 @@
-using ML9MiniNearLink.Model.JSON;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;
@@ -64,9 +63,7 @@ namespace ML9MiniNearLink.Common
                     Task<String> post_data = Task.Run<String>(new Func<Task<String>>(async () =>
                     {
                         //鼠标按键内容信息
-                        ML9MiniNearLink.Model.JSON.MouseButton.setDopdown dropdown = new Model.JSON.MouseButton.setDopdown();
-                        dropdown.deviceId = deviceId;
-                        return await dropdown.setMouseButton();
+                        return await SetButtonsToDevice(deviceId);
                     }));
 
                     return post_data.Result;

@@ -13,7 +13,6 @@ namespace ML9MiniNearLink.Common
     public static partial class JsonData
     {
         public static ObservableCollection<MenuInfo> menuInfos;
-        public static ObservableCollection<MouseSensity> mouseSensities;
 
         #region 鼠标性能
 

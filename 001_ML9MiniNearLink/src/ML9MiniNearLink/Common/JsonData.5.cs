@@ -1,6 +1,5 @@
 using ML9Driver;
 using Newtonsoft.Json;
-using Prism.Commands;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Media;

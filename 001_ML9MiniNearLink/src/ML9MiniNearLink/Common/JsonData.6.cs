@@ -11,7 +11,7 @@ using System.Windows.Forms;
 
 namespace ML9MiniNearLink.Common
 {
-    public static class JsonData
+    public static partial class JsonData
     {
         #region 鼠标灵敏度
         /// <summary>

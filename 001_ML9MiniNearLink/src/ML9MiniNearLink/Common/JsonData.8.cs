@@ -10,7 +10,7 @@ namespace ML9MiniNearLink.Common
     public static partial class JsonData
     {
         // 设置按键表
-        public static async Task<string> SetButtonsToDevice()
+        public static async Task<string> SetButtonsToDevice(int deviceId)
         {
             for (int i = 0; i < keys.Length; i++)
             {
@@ -44,12 +44,15 @@ namespace ML9MiniNearLink.Common
             bool isOkClick = false;
             //如果为传输相反那么为左键在1键平替右键
             bool interchange = Config.Configs.Param.interchange.ToObject<bool>();
+            // A title is a language key or the text shown, as RefreshButtonTitle reads it.
+            string leftTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.left.title.ToString()) ?? Config.Configs.Param.left.title.ToString();
+            string rightTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.right.title.ToString()) ?? Config.Configs.Param.right.title.ToString();
             if (interchange)
             {
                 bool isRight = false;
                 bool isLeft = false;
 
-                if (Config.Configs.Param.left.title.ToString() == ML9Driver.Universal.LanguageString("button_right"))
+                if (leftTitle == ML9Driver.Universal.LanguageString("button_right"))
                 {
                     isRight = true;
                 }
@@ -58,7 +61,7 @@ namespace ML9MiniNearLink.Common
                     isRight = false;
                 }
 
-                if (Config.Configs.Param.right.title.ToString() == ML9Driver.Universal.LanguageString("button_left"))
+                if (rightTitle == ML9Driver.Universal.LanguageString("button_left"))
                 {
                     isLeft = true;
                 }
@@ -78,8 +81,8 @@ namespace ML9MiniNearLink.Common
             }
             else
             {
-                var temp = Config.Configs.Param.left.title.ToString() == ML9Driver.Universal.LanguageString("button_left");
-                if (temp && Config.Configs.Param.right.title.ToString() == ML9Driver.Universal.LanguageString("button_right"))
+                var temp = leftTitle == ML9Driver.Universal.LanguageString("button_left");
+                if (temp && rightTitle == ML9Driver.Universal.LanguageString("button_right"))
                 {
                     timeInterval += 3;
                     tempStr += "460300";
@@ -228,7 +231,7 @@ namespace ML9MiniNearLink.Common
                         bytes[ii / 2] = System.Convert.ToByte(code.Substring(ii, 2), 16);
                     }
 
-                    result = HidMouseList.SetKeymap(appSetting.deviceId, (byte)(i + 1), (byte)bytes.Length, bytes);
+                    result = HidMouseList.SetKeymap(deviceId, (byte)(i + 1), (byte)bytes.Length, bytes);
                     LogHelper.logInfo($"宏 - result = key_set: {result}");
 
                     await Task.Delay(Config.intervalSetDevice);
@@ -266,7 +269,7 @@ namespace ML9MiniNearLink.Common
                 button_param[ii / 2] = System.Convert.ToByte(tempStr.Substring(ii, 2), 16);
             }
 
-            result = HidMouseList.set_vendor_defined(appSetting.deviceId, (byte)button_param.Length, button_param);
+            result = HidMouseList.set_vendor_defined(deviceId, (byte)button_param.Length, button_param);
             if (result >= 0)
             {
 

@@ -8,23 +8,6 @@ namespace ML9MiniNearLink.Common
     /// </summary>
     public static partial class JsonData
     {
-        public static ObservableCollection<MenuInfo> menuInfos;
-
-        public static ObservableCollection<RecordFiles> recordFiles;
-
-        /// <summary>
-        /// Shared across the app as a single static flag for swapping functions.
-        /// </summary>
-        public static bool interchange;
-
-        public static ObservableCollection<PredefinedKey> predefinedKeys;
-
-        public static ObservableCollection<MouseSensity> mouseSensities;
-
-        public static ObservableCollection<Macro> mouseMacro;
-
-        public static ObservableCollection<PresetText> mousePresetText;
-
         /// <summary>
         /// 读取模块名和配置成功后，初始化各项数据
         /// </summary>
