@@ -106,6 +106,23 @@ namespace Tests
         }
 
         [Fact]
+        public void Defaults_ResetTheButtonsAndThePerformanceSettings()
+        {
+            Config.Configs.Param.key_4.title = "B";
+            Config.Configs.Param.key_4.code = "000500";
+            JsonData.Init_MouseSensity();
+            JsonData.mouseSensities[0].value = "400";
+
+            JsonData.Default_MouseButton();
+            JsonData.Default_Performance();
+
+            Assert.Equal("button_backward", (string)Config.Configs.Param.key_4.title);
+            Assert.Equal("ffffff", (string)Config.Configs.Param.key_4.code);
+            Assert.Equal("800", JsonData.mouseSensities[0].value);
+            Assert.Equal(2, (int)Config.Configs.Param.rateIndex);
+        }
+
+        [Fact]
         public void PresetTextSave_WritesTheTextsIntoTheActiveProfile()
         {
             JsonData.mousePresetText = new ObservableCollection<PresetText> { new PresetText { id = "3", title = "Hi", content = "Hi there" } };

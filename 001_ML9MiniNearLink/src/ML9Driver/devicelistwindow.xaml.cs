@@ -736,10 +736,9 @@ namespace ML9Driver
                 case "02":
                     MainFrame.NavigationService.Navigate(new ML903SNearLink.MainPage(device));
                     break;
-                // ML9MiniNearLink is out of the build until issue 9, "Zero ML9 (folder ML9MiniNearLink, tag 03): its pages build and open from the device list" brings it in.
-                //case "03":
-                //    MainFrame.NavigationService.Navigate(new ML9MiniNearLink.MainPage(device));
-                //    break;
+                case "03":
+                    MainFrame.NavigationService.Navigate(new ML9MiniNearLink.MainPage(device));
+                    break;
                 // IxmeNia is out of the build until issue 11, "ML4 NearLink (folder IxmeNia, tag 04): its pages build and open from the device list" brings it in.
                 //case "04":
                 //    MainFrame.NavigationService.Navigate(new IxmeNia.MainPage(device));

@@ -11,7 +11,6 @@ using System.Windows.Navigation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using HandyControl.Tools.Extension;
-using ML903_NearLink.ML9MiniNearLink;
 using ML9Driver;
 using ML9MiniNearLink.Common;
 using Button = System.Windows.Controls.Button;

@@ -1,6 +1,5 @@
 using ML9Driver;
 using ML9MiniNearLink.Common;
-using ML9MiniNearLink.Language;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 using ML9Driver;
 using ML9MiniNearLink.Common;
 using Newtonsoft.Json;
-using Prism.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,6 @@ namespace ML9MiniNearLink {
     using System.Windows.Media.Animation;
     using System.Windows.Media.Effects;
     using System.Windows.Media.Media3D;
-    using  ML9MiniNearLink.ExtendFun;
     using  ML9MiniNearLink.Common;
     
     /// <summary>

@@ -4,11 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using ML9Driver;
-using Prism.Regions;
 using Microsoft.Win32;
 using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Interop;
-using static ML9MiniNearLink.PageIndex;
 using System.Windows.Markup;
 using WinForms = System.Windows.Forms;
 

@@ -1,16 +1,11 @@
-using BarRaceSDK.GameEventMsgs;
-using BarRaceSDK.Services;
 using HandyControl.Controls;
-using HandyControl.Data;
 using ML9Driver;
 using ML9MiniNearLink.Common;
 using Newtonsoft.Json;
-using Prism.Events;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using WPF_FAR.Instance;
 using ListView = System.Windows.Controls.ListView;
 using MessageBox = HandyControl.Controls.MessageBox;
 using UserControl = System.Windows.Controls.UserControl;

@@ -1,6 +1,4 @@
 using ML9MiniNearLink.Common;
-using ML9MiniNearLink.Model;
-using ML9MiniNearLink.Common.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;

@@ -1,5 +1,4 @@
 using HandyControl.Controls;
-using HandyControl.Themes;
 using ML9Driver;
 using ML9MiniNearLink.Common;
 using System;

@@ -20,7 +20,6 @@ using RadioButton = System.Windows.Controls.RadioButton;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using SaveFileDialog = Microsoft.Win32.SaveFileDialog;
 using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
-using ML9MiniNearLink.Page;
 using System.Globalization;
 using System.Windows.Forms;
 namespace ML9MiniNearLink
@@ -388,37 +387,37 @@ namespace ML9MiniNearLink
                 JsonData.SaveMacro();
                 // Every button linked to this macro by id gets its shown title updated, so renames
                 // appear on the button settings.
-                if (Config.Configs.left.Param.macro_id == selMacro.id)
+                if (Config.Configs.Param.left.macro_id == selMacro.id)
                 {
-                    Config.Configs.left.Param.title = selMacro.title;
+                    Config.Configs.Param.left.title = selMacro.title;
                 }
-                if (Config.Configs.right.Param.macro_id == selMacro.id)
+                if (Config.Configs.Param.right.macro_id == selMacro.id)
                 {
-                    Config.Configs.right.Param.title = selMacro.title;
+                    Config.Configs.Param.right.title = selMacro.title;
                 }
-                if (Config.Configs.wheel_click.Param.macro_id == selMacro.id)
+                if (Config.Configs.Param.wheel_click.macro_id == selMacro.id)
                 {
-                    Config.Configs.wheel_click.Param.title = selMacro.title;
+                    Config.Configs.Param.wheel_click.title = selMacro.title;
                 }
-                if (Config.Configs.wheel_down.Param.macro_id == selMacro.id)
+                if (Config.Configs.Param.wheel_down.macro_id == selMacro.id)
                 {
-                    Config.Configs.wheel_down.Param.title = selMacro.title;
+                    Config.Configs.Param.wheel_down.title = selMacro.title;
                 }
-                if (Config.Configs.wheel_up.Param.macro_id == selMacro.id)
+                if (Config.Configs.Param.wheel_up.macro_id == selMacro.id)
                 {
-                    Config.Configs.wheel_up.Param.title = selMacro.title;
+                    Config.Configs.Param.wheel_up.title = selMacro.title;
                 }
-                if (Config.Configs.key_4.Param.macro_id == selMacro.id)
+                if (Config.Configs.Param.key_4.macro_id == selMacro.id)
                 {
-                    Config.Configs.key_4.Param.title = selMacro.title;
+                    Config.Configs.Param.key_4.title = selMacro.title;
                 }
-                if (Config.Configs.key_5.Param.macro_id == selMacro.id)
+                if (Config.Configs.Param.key_5.macro_id == selMacro.id)
                 {
-                    Config.Configs.key_5.Param.title = selMacro.title;
+                    Config.Configs.Param.key_5.title = selMacro.title;
                 }
-                if (Config.Configs.dpi_key.Param.macro_id == selMacro.id)
+                if (Config.Configs.Param.dpi_key.macro_id == selMacro.id)
                 {
-                    Config.Configs.dpi_key.Param.title = selMacro.title;
+                    Config.Configs.Param.dpi_key.title = selMacro.title;
                 }
                 Grid_Rename.Visibility = Visibility.Collapsed;
             }

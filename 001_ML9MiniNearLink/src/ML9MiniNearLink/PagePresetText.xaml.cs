@@ -1,10 +1,8 @@
 using HandyControl.Controls;
-using HandyControl.Data;
 using Microsoft.Win32;
 using ML9Driver;
 using ML9MiniNearLink.Common;
 using MessageBoxDemo.Components;
-using Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.IO;
