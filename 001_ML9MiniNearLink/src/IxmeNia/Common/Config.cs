@@ -16,6 +16,8 @@ namespace IxmeNia.Common
         public static bool isWirelessConnect = false;
         public static int batteryLevel;
         public static event EventHandler<System.ComponentModel.PropertyChangedEventArgs> StaticPropertyChanged;
+        private static dynamic _Configs = new ML9Driver.ExtensionDynamicObject();
+        private static dynamic _user = new ML9Driver.ExtensionDynamicObject();
         public static dynamic Configs
         {
             get => _Configs;
@@ -28,7 +30,7 @@ namespace IxmeNia.Common
             }
         }
 
-        public static object user
+        public static dynamic user
         {
             get => _user;
             set

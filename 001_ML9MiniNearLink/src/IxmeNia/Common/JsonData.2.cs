@@ -6,7 +6,7 @@ namespace IxmeNia.Common
     /// Static holder for resets of the shared mouse button configuration held in
     /// Config.Configs.Param.
     /// </summary>
-    public static class JsonData
+    public static partial class JsonData
     {
         /// <summary>
         /// Puts every button back to its default title and code and clears its macro and preset

@@ -11,7 +11,6 @@ namespace IxmeNia.Common
 {
     public static partial class JsonData
     {
-        public static System.Collections.ObjectModel.ObservableCollection<MouseSensity> mouseSensities;
         #region 设置性能
         public static string Set_Performance()
         {

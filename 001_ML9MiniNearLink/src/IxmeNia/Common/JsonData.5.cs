@@ -13,10 +13,6 @@ namespace IxmeNia.Common
 
   public static partial class JsonData
   {
-    public static ObservableCollection<MenuInfo> menuInfos; //菜单
-    public static ObservableCollection<RecordFiles> recordFiles; //录制文件
-    public static bool interchange; //接管按键
-    public static ObservableCollection<PredefinedKey> predefinedKeys;
 
     //宏上传
     private static async Task SetMacroToDevice(int index, string str)

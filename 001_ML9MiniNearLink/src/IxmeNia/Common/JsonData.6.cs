@@ -7,10 +7,8 @@ using System.Linq;
 
 namespace IxmeNia.Common
 {
-    public static class JsonData
+    public static partial class JsonData
     {
-        public static ObservableCollection<MouseSensity> mouseSensities;
-        public static ObservableCollection<Macro> mouseMacro;
 
         public static void Init_MouseSensity()
         {

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DRANOTRO.Common;
 using System.Windows;
 using Newtonsoft.Json.Linq;
 
@@ -13,7 +12,6 @@ namespace IxmeNia.Common
     /// </summary>
     public static partial class JsonData
     {     
-        public static System.Collections.ObjectModel.ObservableCollection<PresetText> mousePresetText;
         private static void Init_MousePresetText()
         {
             mousePresetText = new System.Collections.ObjectModel.ObservableCollection<PresetText>();

@@ -16,7 +16,7 @@ namespace IxmeNia.Common
         /// when an assigned macro has no steps, or "按键" when the mapping command returns a negative
         /// result.
         /// </summary>
-        async public static Task<string> SetKey()
+        async public static Task<string> SetKey(int deviceId)
         {
             // 先检查宏循环设置
             foreach (string key in keys)
@@ -51,11 +51,14 @@ namespace IxmeNia.Common
             bool hasDisableRightLeftLimited = false;
 
             bool interchange = Config.Configs.Param.interchange.ToObject<bool>();
+            // A title is a language key or the text shown, as RefreshButtonTitle reads it.
+            string leftTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.left.title.ToString()) ?? Config.Configs.Param.left.title.ToString();
+            string rightTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.right.title.ToString()) ?? Config.Configs.Param.right.title.ToString();
             if (interchange)
             {
                 // 交换左右键
-                bool hasRight = Config.Configs.Param.left.title.ToString() == ML9Driver.Universal.LanguageString("button_right");
-                bool hasLeft = Config.Configs.Param.right.title.ToString() == ML9Driver.Universal.LanguageString("button_left");
+                bool hasRight = leftTitle == ML9Driver.Universal.LanguageString("button_right");
+                bool hasLeft = rightTitle == ML9Driver.Universal.LanguageString("button_left");
                 if (hasRight && hasLeft)
                 {
                     // Three entries are counted: one 4603 entry and two 4808 entries. Each 4808
@@ -70,9 +73,9 @@ namespace IxmeNia.Common
             else
             {
                 // 普通分配
-                var value_left = Config.Configs.Param.left.title.ToString() == ML9Driver.Universal.LanguageString("button_left");
+                var value_left = leftTitle == ML9Driver.Universal.LanguageString("button_left");
                 if (value_left
-                    && Config.Configs.Param.right.title.ToString() == ML9Driver.Universal.LanguageString("button_right"))
+                    && rightTitle == ML9Driver.Universal.LanguageString("button_right"))
                 {
                     usb_code += 3;
                     key_data += "460300";
@@ -228,7 +231,7 @@ namespace IxmeNia.Common
                     // Macro keys go out one at a time through SetKeymap with their 1-based key id.
                     // They are not counted in usb_code or added to key_data.
                     int macro_result = HidMouseList.SetKeymap(
-                        DfuDeviceHandlerA.deviceId,
+                        deviceId,
                         (byte)(i + 1),
                         (byte)macro_s_data.Length,
                         macro_s_data);
@@ -278,7 +281,7 @@ namespace IxmeNia.Common
                 key_s_data[i / 2] = Convert.ToByte(key_data.Substring(i, 2), 16);
             }
             int result = HidMouseList.set_vendor_defined(
-                DfuDeviceHandlerA.deviceId,
+                deviceId,
                 (byte)key_s_data.Length,
                 key_s_data);
             if (result < 0)
