@@ -72,6 +72,39 @@ namespace Tests
         }
 
         [Fact]
+        public void Defaults_ResetTheButtonsAndThePerformanceSettings()
+        {
+            Config.Configs.Param.dpi_key.title = "B";
+            Config.Configs.Param.dpi_key.code = "000500";
+            JsonData.Init_MouseSensity();
+            JsonData.mouseSensities[0].value = "400";
+
+            JsonData.Default_MouseButton();
+            JsonData.Default_Performance();
+
+            Assert.Equal("button_dpi", (string)Config.Configs.Param.dpi_key.title);
+            Assert.Equal("ffffff", (string)Config.Configs.Param.dpi_key.code);
+            Assert.Equal("800", JsonData.mouseSensities[0].value);
+            Assert.Equal(3, (int)Config.Configs.Param.levelIndex);
+        }
+
+        [Fact]
+        public void ProfileSettings_SavedToOneProfileAreLoadedWithIt()
+        {
+            var file = Path.Combine(Mono.NewFolder(), "saved.json");
+            File.WriteAllText(file, "{\"wakeUp\":1,\"right\":{\"title\":\"C\",\"code\":\"000600\"}}");
+
+            Assert.True(Config.ReadConfig(file, "Profile 3"));
+            Config.Configs.Module.module = "3";
+            Assert.True(Config.SaveModule());
+            Assert.True(Config.ReadModuleName());
+            Assert.True(Config.ReadConfig());
+
+            Assert.Equal(1, (int)Config.Configs.Param.wakeUp);
+            Assert.Equal("000600", (string)Config.Configs.Param.right.code);
+        }
+
+        [Fact]
         public void SaveMacro_IsReadBackWhenTheButtonsAreSent()
         {
             JsonData.mouseMacro = new ObservableCollection<Macro>

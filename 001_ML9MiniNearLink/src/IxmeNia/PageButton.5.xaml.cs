@@ -10,8 +10,6 @@ using MessageBox = HandyControl.Controls.MessageBox;
 using Button = System.Windows.Controls.Button;
 using ComboBox = HandyControl.Controls.ComboBox;
 using TextBox = HandyControl.Controls.TextBox;
-using HandyControl.Data;
-using HandyControl.Properties.Langs;
 using TabControl = System.Windows.Controls.TabControl;
 using TabItem = System.Windows.Controls.TabItem;
 

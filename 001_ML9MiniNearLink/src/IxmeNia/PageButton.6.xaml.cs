@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using static IxmeNia.Common;
+using IxmeNia.Common;
 using ML9Driver;
 
 namespace IxmeNia

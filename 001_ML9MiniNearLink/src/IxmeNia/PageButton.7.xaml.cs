@@ -1,5 +1,4 @@
 using IxmeNia.Common;
-using IxmeNia.CustomControl;
 using Newtonsoft.Json.Linq;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;

@@ -1,4 +1,3 @@
-using HandyControl.Data;
 using IxmeNia.Common;
 using ML9Driver;
 using System;

@@ -1,4 +1,3 @@
-using HandyControl.Tools;
 using IxmeNia.Common;
 using ML9Driver;
 using MessageBoxDemo.Components;

@@ -1,6 +1,5 @@
 using HandyControl.Controls;
 using IxmeNia.Common;
-using IxmeNia.UserControls;
 using ML9Driver;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

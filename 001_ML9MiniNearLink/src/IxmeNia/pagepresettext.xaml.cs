@@ -6,10 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using HandyControl.Tools.Command;
 using IxmeNia.Common;
-using IxmeNia.Connect;
-using IxmeNia.Controls.ViewModel;
 using ML9Driver;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -157,7 +154,7 @@ namespace IxmeNia
                 MessageBoxDemo.Components.MessageBoxHelper.Info(string.Format(App.Current.Resources["preset_text_enter_name_tips"].ToString(), Txt_NewName.Text), Universal.LanguageString("tips"), callback: e =>
                 {
 
-                }, type: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
+                }, button: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
 
                 return;
             }
@@ -169,7 +166,7 @@ namespace IxmeNia
                 MessageBoxDemo.Components.MessageBoxHelper.Info(string.Format(App.Current.Resources["preset_text_enter_name_tips2"].ToString(), Txt_NewName.Text), Universal.LanguageString("tips"), callback: e =>
                 {
 
-                }, type: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
+                }, button: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
                 InitUI();
                 return;
             }
@@ -256,7 +253,7 @@ namespace IxmeNia
                     JsonData.Save_MousePresetText();
                     InitUI();
                 }
-            }, type: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OKCancel);
+            }, button: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OKCancel);
 
         }
 
@@ -269,7 +266,7 @@ namespace IxmeNia
                 {
                     MessageBoxDemo.Components.MessageBoxHelper.Info(Universal.LanguageString("tips_preset_text_export_tips"), Universal.LanguageString("tips"), callback: e =>
                     {
-                    }, type: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
+                    }, button: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
                     return;
                 }
 
@@ -348,7 +345,7 @@ namespace IxmeNia
                 {
                     MessageBoxDemo.Components.MessageBoxHelper.Info(Universal.LanguageString("preset_text_tips"), Universal.LanguageString("tips"), callback: e =>
                     {
-                    }, type: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
+                    }, button: MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
                 }
             }
 

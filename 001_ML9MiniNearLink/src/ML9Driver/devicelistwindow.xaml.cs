@@ -739,10 +739,9 @@ namespace ML9Driver
                 case "03":
                     MainFrame.NavigationService.Navigate(new ML9MiniNearLink.MainPage(device));
                     break;
-                // IxmeNia is out of the build until issue 11, "ML4 NearLink (folder IxmeNia, tag 04): its pages build and open from the device list" brings it in.
-                //case "04":
-                //    MainFrame.NavigationService.Navigate(new IxmeNia.MainPage(device));
-                //    break;
+                case "04":
+                    MainFrame.NavigationService.Navigate(new IxmeNia.MainPage(device));
+                    break;
                 // TorroBex is out of the build until issue 13, "ML903se NearLink (folder TorroBex, tag 05): its pages build and open from the device list" brings it in.
                 //case "05":
                 //    MainFrame.NavigationService.Navigate(new TorroBex.MainPage(device));
