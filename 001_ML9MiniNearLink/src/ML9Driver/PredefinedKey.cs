@@ -8,5 +8,7 @@ namespace ML9Driver
         public string id { get; set; }
         public string name { get; set; }
         public string code { get; set; }
+        // the language key of name, kept as a button's title
+        public string key { get; set; }
     }
 }

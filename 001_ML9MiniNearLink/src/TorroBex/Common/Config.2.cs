@@ -2,8 +2,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using System.Windows;
-using ML903.Common;
-using TorroBex.Model;
 using Newtonsoft.Json;
 
 namespace TorroBex.Common

@@ -1,8 +1,5 @@
 using HandyControl.Controls;
-using HandyControl.Data;
-using TorroBex.ViewModels;
 using Newtonsoft.Json;
-using Prism.Regions;
 using System.IO;
 using System.Threading.Tasks;
 

@@ -6,7 +6,7 @@ namespace TorroBex.Common
 {
     /** 保存预设恢复默认键值
      */
-    public static class JsonData
+    public static partial class JsonData
     {
         /// <summary>
         /// Resets six buttons (left, right, wheel click, key_5, key_4, dpi_key) to their default

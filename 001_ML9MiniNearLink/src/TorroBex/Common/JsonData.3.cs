@@ -1,12 +1,4 @@
 using HandyControl.Controls;
-using HandyControl.Data;
-using TorroBex.Commands.AccessoryCommand;
-using TorroBex.core;
-using TorroBex.Ext;
-using TorroBex.Models;
-using TorroBex.Services;
-using TorroBex.ViewModels;
-using MLAcCsTool;
 using Newtonsoft.Json;
 using System;
 using System.Threading.Tasks;

@@ -11,7 +11,6 @@ namespace TorroBex.Common
 {
     public static partial class JsonData
     {
-        public static ObservableCollection<MouseSensity> mouseSensities;
         #region 设置
 
 

@@ -85,7 +85,7 @@ namespace TorroBex.Common
                     Dictionary<string, object> item = mouseSensity.GetType().GetProperties().ToDictionary((PropertyInfo q) => q.Name, (PropertyInfo q) => q.GetValue(mouseSensity));
                     observableCollection.Add(item);
                 }
-                // Only the in-memory configuration is updated here; unlike Save_MouseMacro,
+                // Only the in-memory configuration is updated here; unlike SaveMacro,
                 // nothing is saved.
                 Config.Configs.Param.mousesensitys = JsonConvert.SerializeObject(observableCollection);
             }
@@ -113,7 +113,7 @@ namespace TorroBex.Common
                 // Json.NET leaves nested arrays as JArray inside an object dictionary, so each
                 // element becomes a string and the property receives a string[]; other element
                 // types are not handled.
-                if (item.Value.GetType() == typeof(JArray))
+                if (item.Value?.GetType() == typeof(JArray))
                 {
                     List<string> list = new List<string>();
                     foreach (JToken item2 in (JArray)item.Value)
@@ -154,7 +154,7 @@ namespace TorroBex.Common
             }
         }
 
-        private static void Save_MouseMacro()
+        public static void SaveMacro()
         {
             if (mouseMacro != null)
             {

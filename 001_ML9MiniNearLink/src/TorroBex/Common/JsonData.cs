@@ -6,9 +6,6 @@ namespace TorroBex.Common
         public static System.Collections.ObjectModel.ObservableCollection<ML9Driver.RecordFiles> recordFiles;
         public static bool interchange;
         public static System.Collections.ObjectModel.ObservableCollection<ML9Driver.PredefinedKey> predefinedKeys;
-        public static System.Collections.ObjectModel.ObservableCollection<ML9Driver.MouseSensity> mouseSensities;
-        public static System.Collections.ObjectModel.ObservableCollection<Macro> mouseMacro;
-        public static System.Collections.ObjectModel.ObservableCollection<PresetText> mousePresetText;
         /// <summary>
         /// Loads the shared lists only when both the module name and the saved settings read
         /// succeed; otherwise every collection field keeps its previous value, which is null if

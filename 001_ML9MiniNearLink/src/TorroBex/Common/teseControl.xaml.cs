@@ -1,12 +1,5 @@
-using Dialog.View;
 using ML9Driver.Common;
-using ML9Driver.Device;
-using ML9Driver.Model;
-using ML9Driver.Services;
-using ML9Driver.UserControls;
-using ML9Driver.ViewModels;
 using Newtonsoft.Json;
-using Prism.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,9 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.IO.Ports;
-using Prism.Ioc;
 using System.Reflection;
-using ML9Driver.Util;
 
 
 namespace TorroBex.Common
