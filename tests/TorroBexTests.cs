@@ -78,6 +78,23 @@ namespace Tests
         }
 
         [Fact]
+        public void Defaults_ResetTheButtonsAndThePerformanceSettings()
+        {
+            Config.Configs.Param.left.title = "B";
+            Config.Configs.Param.left.code = "000500";
+            JsonData.Init_MouseSensity();
+            JsonData.mouseSensities[2].value = "400";
+
+            JsonData.Default_MouseButton();
+            JsonData.Default_Performance();
+
+            Assert.Equal("button_left", (string)Config.Configs.Param.left.title);
+            Assert.Equal("ffffff", (string)Config.Configs.Param.left.code);
+            Assert.Equal("1600", JsonData.mouseSensities[2].value);
+            Assert.Equal(3, (int)Config.Configs.Param.rateIndex);
+        }
+
+        [Fact]
         public void SaveMacro_IsReadBackWhenTheButtonsAreSent()
         {
             // a macro just created has no status yet

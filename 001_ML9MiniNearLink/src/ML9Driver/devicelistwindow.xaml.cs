@@ -742,10 +742,9 @@ namespace ML9Driver
                 case "04":
                     MainFrame.NavigationService.Navigate(new IxmeNia.MainPage(device));
                     break;
-                // TorroBex is out of the build until issue 13, "ML903se NearLink (folder TorroBex, tag 05): its pages build and open from the device list" brings it in.
-                //case "05":
-                //    MainFrame.NavigationService.Navigate(new TorroBex.MainPage(device));
-                //    break;
+                case "05":
+                    MainFrame.NavigationService.Navigate(new TorroBex.MainPage(device));
+                    break;
             }
         }
 

@@ -43,9 +43,9 @@ namespace TorroBex
         }
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
-            // Other pages post ENABLE to lock or unlock this page's controls, and SetButtonEnable
-            // posts it as well. The payload is used as a bool.
-            ML9Driver.CZNotification.Add("ENABLE", new Action<dynamic>((obj) =>
+            // PageAbout posts UPDATEENABLE to lock this page's controls while a firmware update
+            // runs, and to unlock them after. The payload is used as a bool.
+            ML9Driver.CZNotification.Add("UPDATEENABLE", new Action<dynamic>((obj) =>
             {
                 this.Dispatcher.Invoke(new System.Action(() =>
                 {

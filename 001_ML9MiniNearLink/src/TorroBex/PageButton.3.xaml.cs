@@ -177,7 +177,7 @@ namespace TorroBex
                     Tab_Default.SelectedIndex = 2;
                     // Program and web link share one code prefix; the stored title tells them
                     // apart, and message holds the path or address.
-                    if (title == ML9Driver.Universal.LanguageString("button_run_program"))
+                    if ((ML9Driver.Universal.LanguageString(title) ?? title) == ML9Driver.Universal.LanguageString("button_run_program"))
                     {
                         radio_cmd.IsChecked = true;
                         text_exe.IsEnabled = true;

@@ -2,20 +2,13 @@ using HandyControl.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using TorroBex.Pages.Macro;
-using TorroBex.Device;
-using TorroBex.Device.Types;
-using TorroBex.Controls;
 using Microsoft.Win32;
-using System.Printing;
-using System.Deployment.Application;
 using System.Runtime.CompilerServices;
 using System.Resources;
 using System.Drawing;
 using Size = System.Windows.Size;
 using Point = System.Windows.Point;
 using TorroBex.Common;
-using TorroBex.Device.Enums;
 
 
 namespace TorroBex

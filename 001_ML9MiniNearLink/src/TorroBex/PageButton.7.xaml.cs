@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Automation;
-using HidSharp;
 using TorroBex.Common;
 using ML9Driver;
 using static TorroBex.Common.RegDriver;

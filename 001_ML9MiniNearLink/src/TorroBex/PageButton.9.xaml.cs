@@ -1,8 +1,6 @@
-using HandyControl.Data;
 using TorroBex.Common;
 using ML9Driver;
 using Newtonsoft.Json;
-using Prism.Commands;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CZDataStorage;
 using System.Windows.Media.Effects;
 using HandyControl.Controls;
-using HandyControl.Data;
 using TorroBex.Common;
 using ML9Driver;
 

@@ -117,7 +117,7 @@ namespace TorroBex
                 case "4":
                     if (cb2.SelectedValue != null)
                     {
-                        Config.Configs.Module.module = cb2.SelectedValue.ToString();
+                        Config.Configs.Module.module = cb2.SelectedValue.ToString().Substring(cb2.SelectedValue.ToString().Length - 1);
                         Config.SaveModule();
                         // The new module is saved before JsonData.Init so the reload reads the
                         // selected profile.
@@ -180,7 +180,7 @@ namespace TorroBex
                         Config.ReadConfig(dialog.FileName, cb2.SelectedValue.ToString());
                         // Only the active profile needs its data reloaded; importing into any
                         // other profile just writes its files.
-                        if (Config.Configs.Module.module == cb2.SelectedValue.ToString())
+                        if (Config.Configs.Module.module.ToString() == cb2.SelectedValue.ToString().Substring(cb2.SelectedValue.ToString().Length - 1))
                         {
                             JsonData.Init();
                         }
