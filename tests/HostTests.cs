@@ -8,6 +8,8 @@ using Xunit;
 
 namespace Tests
 {
+    // the programs run under Mono share one virtual display at a time
+    [Collection("Mono")]
     public class HostTests
     {
         [Fact]

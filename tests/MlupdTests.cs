@@ -4,6 +4,8 @@ using Xunit;
 
 namespace Tests
 {
+    // the programs run under Mono share one virtual display at a time
+    [Collection("Mono")]
     public class MlupdTests
     {
         static string Store(out string bucket)
