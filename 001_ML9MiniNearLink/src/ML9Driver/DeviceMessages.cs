@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace ML9Driver
 {
@@ -18,10 +19,11 @@ namespace ML9Driver
     }
 
     /// <summary>
-    /// get_opened_devlist, read for the opened devices.
+    /// get_opened_devlist, read for the opened devices: the same list as DeviceRevision's.
     /// </summary>
     public class DeviceList
     {
+        [JsonProperty("OpenedDevList")]
         public List<DeviceInfo> OpenedDevices { get; set; }
     }
 
