@@ -151,8 +151,9 @@ namespace IxmeNia
 
         private void text_url_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Fires on every keystroke, so each partial address is sent through KeySet, including
-            // an empty one after the box is cleared.
+            // Fires on every keystroke, so each partial address typed is sent through KeySet. Text
+            // set from code, while the box has no keyboard focus, is ignored here.
+            if (!text_url.IsKeyboardFocused) return;
             KeySet(Universal.LanguageString("button_open_url"), "063000", "", text_url.Text, "", "", "");
         }
 

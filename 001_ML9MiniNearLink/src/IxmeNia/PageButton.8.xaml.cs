@@ -531,6 +531,7 @@ namespace IxmeNia
 
         private void tabviewClose()
         {
+            if (button_select == null) return;
             ChangeButtonSelect(button_select, false);
             lblUnable.Visibility = Visibility.Collapsed;
             tabview.Visibility = Visibility.Collapsed;

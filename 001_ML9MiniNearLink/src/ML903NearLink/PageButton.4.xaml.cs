@@ -193,8 +193,9 @@ namespace ML903NearLink
         }
         private void text_url_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Every keystroke calls KeySet again, including the change that empties the box. An
-            // empty address is therefore assigned too.
+            // Only typing by the user sends a mapping. Text set from code, while the box has no
+            // keyboard focus, is ignored here.
+            if (!this.text_url.IsKeyboardFocused) return;
             this.KeySet(ML9Driver.Universal.LanguageString("button_open_url"), "063000", "", this.text_url.Text, "", "", "");
         }
         private void Button_Click_1(object sender, RoutedEventArgs e)

@@ -171,7 +171,9 @@ namespace ML903SNearLink
 
         private void text_url_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Saves on every keystroke, including when the field is empty.
+            // Saves on every keystroke by the user, including one that empties the field. Text set
+            // from code, while the box has no keyboard focus, is ignored here.
+            if (!text_url.IsKeyboardFocused) return;
             KeySet(ML9Driver.Universal.LanguageString("button_open_url"), "063000", "", text_url.Text, "", "", "");
         }
 

@@ -551,6 +551,7 @@ namespace ML903SNearLink
 
         private void tabviewClose()
         {
+            if (button_select == null) return;
             ChangeButtonSelect(button_select, false);
             lblUnable.Visibility = Visibility.Collapsed;
             tabview.Visibility = Visibility.Collapsed;

@@ -176,8 +176,9 @@ namespace ML9MiniNearLink
 
         private void text_url_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Every edit sends the current address again, including an edit that leaves the box
-            // empty.
+            // Every edit by the user sends the current address again, including one that leaves the
+            // box empty. Text set from code, while the box has no keyboard focus, is ignored here.
+            if (!text_url.IsKeyboardFocused) return;
             KeySet(Universal.LanguageString("button_open_url"), "063000", "", text_url.Text, "", "", "");
         }
 

@@ -555,6 +555,7 @@ namespace ML9MiniNearLink
 
         void tabviewClose()
         {
+            if (button_select == null) return;
             ChangeButtonSelect(button_select, false);
             lblUnable.Visibility = Visibility.Collapsed;
             tabview.Visibility = Visibility.Collapsed;

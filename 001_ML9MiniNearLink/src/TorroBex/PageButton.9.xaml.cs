@@ -606,6 +606,7 @@ namespace TorroBex
 
         private void tabviewClose()
         {
+            if (button_select == null) return;
             ChangeButtonSelect(button_select, false);
 
             lblUnable.Visibility = Visibility.Collapsed;
