@@ -125,8 +125,8 @@ namespace IxmeNia
                 selMacro = null;
                 list_box.SelectedIndex = -1;
                 Grid_Rename.Visibility = Visibility.Hidden;
-                // Hiding the page closes the rename overlay.
-                Grid_Edit.Visibility = Visibility.Visible;
+                // Hiding the page closes the rename and edit overlays.
+                Grid_Edit.Visibility = Visibility.Hidden;
                 if (record_mode == 1)
                 {
                     // Hiding the page while recording goes through the record button's handler, so

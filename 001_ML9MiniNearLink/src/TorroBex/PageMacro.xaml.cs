@@ -1278,8 +1278,6 @@ namespace TorroBex
                 case "0":
                     radio_lock.IsChecked = false;
                     radio_zero.IsChecked = false;
-                    // radio_Checked can fire during InitializeComponent or before a macro is
-                    // chosen, while macroInfos is still null.
                     foreach (MacroInfo item in macroInfos)
                     {
                         item.interval = item.interval_orginal;
