@@ -40,6 +40,25 @@ namespace Tests
         }
 
         [Fact]
+        public void PerformanceOk_SendsEachShownRateAsItsFirmwareCode()
+        {
+            // the firmware's polling rates, codes 00..06, and the list the page shows from grades
+            var firmware = new[] { "125", "250", "500", "1000", "2000", "4000", "8000" };
+            var shown = new System.Collections.Generic.List<string>();
+            foreach (var grade in Config.Configs.Param.grades)
+                shown.Add(grade.ToString());
+            JsonData.Init_MouseSensity();
+
+            foreach (var rate in shown)
+            {
+                Config.Configs.Param.rateIndex = shown.IndexOf(rate);
+                Assert.Equal("", JsonData.Set_Performance());
+                Assert.Equal($"set_vendor_defined {Mouse} " + Models.Bytes($"040E 4C0301 4E0302 4003{System.Array.IndexOf(firmware, rate):X2} 0705030101"),
+                    Models.HidCalls(Mouse).Last());
+            }
+        }
+
+        [Fact]
         public void ButtonsOk_SendsMacrosAndTheButtonTableAndSavesThem()
         {
             Config.Configs.Param.mousemacro = "[{\"id\":\"7\",\"title\":\"M1\",\"MacroInfos\":[\"1 20ms  ↓ A 65\",\"2 30ms  ↑ A 65\"],\"status\":\"0\"}]";
