@@ -161,12 +161,18 @@ namespace Tests
         public void ImportProfile_ReplacesThatProfilesUserSettingsOnly()
         {
             var file = Path.Combine(Mono.NewFolder(), "saved.json");
-            File.WriteAllText(file, "{\"rateIndex\":5}");
+            File.WriteAllText(file, "{\"left\":{\"title\":\"X\",\"code\":\"000400\"},\"rateIndex\":5}");
 
             Assert.True(Config.ReadConfig(file, "Profile 2"));
+            Assert.Equal("{}", File.ReadAllText(Config.targetPath + "\\Profile1\\user.json").Trim());
+            // the active profile's next save (performance OK) writes its own settings only
+            JsonData.Init_MouseSensity();
+            Assert.Equal("", JsonData.Set_Performance());
 
             Assert.Equal(5, (int)User(2)["rateIndex"]);
-            Assert.Equal("{}", File.ReadAllText(Config.targetPath + "\\Profile1\\user.json").Trim());
+            Assert.Equal("X", (string)User(2)["left"]["title"]);
+            Assert.Null(User(1)["left"]);
+            Assert.Equal(0, (int)User(1)["rateIndex"]);
         }
 
         [Fact]

@@ -160,11 +160,10 @@ namespace IxmeNia
             {
 
                 string path = string.Format(@"{0}\Profile{1}\user.json", Config.targetPath, configName[configName.Length - 1]);
-                // Reading the profile also replaces the shared Config.user, so the exported
-                // profile becomes the in-memory user settings.
-                Config.user = Config.GetJson(path);
+                // The profile is read from disk; the shared Config.user stays the active profile's.
+                dynamic user = Config.GetJson(path);
 
-                File.WriteAllText(dlg.FileName, Config.user.ToString());
+                File.WriteAllText(dlg.FileName, user.ToString());
             }
         }
 
@@ -187,7 +186,7 @@ namespace IxmeNia
                         Config.ReadConfig(dialog.FileName, this.cb2.SelectedValue.ToString());
                         // Reload only when the imported profile is the active module; other
                         // profiles are read from disk when they become active.
-                        if (Config.Configs.Module.module == this.cb2.SelectedValue.ToString())
+                        if (Config.Configs.Module.module.ToString() == this.cb2.SelectedValue.ToString().Substring(this.cb2.SelectedValue.ToString().Length - 1))
                         {
                             JsonData.Init();//重新加载
                         }

@@ -153,11 +153,11 @@ namespace ML903NearLink
             {
                 // Config里目前的user是选中的预设文件，但没导入没保存，需要单独读取下个对应配置下的原始user
                 string path = string.Format("{0}\\Profile{1}\\user.json", Config.targetPath, configName[configName.Length - 1]);
-                Config.user = Config.GetJson(path);
+                dynamic user = Config.GetJson(path);
 
-                // Exports the user settings just read from disk, not the in-memory copy that was
-                // there before.
-                System.IO.File.WriteAllText(dialog.FileName, Config.user.ToString());
+                // Exports the user settings just read from disk, not the in-memory copy of the
+                // active profile, which stays as it was.
+                System.IO.File.WriteAllText(dialog.FileName, user.ToString());
             }
         }
 

@@ -178,10 +178,10 @@ namespace ML903SNearLink
             saveFileDialog.Filter = "Json files (*.json)|*.json";
             if (saveFileDialog.ShowDialog() == true)
             {
-                Config.user = Config.GetJson(string.Format("{0}\\Profile{1}\\user.json", Config.targetPath, configName[configName.Length - 1]));
-                // Overwrites the chosen file with the profile's user settings, and also replaces
-                // the shared Config.user as a side effect.
-                File.WriteAllText(saveFileDialog.FileName, Config.user.ToString());
+                dynamic user = Config.GetJson(string.Format("{0}\\Profile{1}\\user.json", Config.targetPath, configName[configName.Length - 1]));
+                // Overwrites the chosen file with the profile's user settings; the shared
+                // Config.user stays the active profile's.
+                File.WriteAllText(saveFileDialog.FileName, user.ToString());
             }
         }
 

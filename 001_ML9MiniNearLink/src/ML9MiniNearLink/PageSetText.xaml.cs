@@ -109,10 +109,10 @@ namespace ML9MiniNearLink
             if (op.ShowDialog() == true)
             {
                 string path = string.Format("{0}\\Profile{1}\\user.json", Config.targetPath, configName.Last());
-                // Reloads the profile from disk so the export holds what is stored, and keeps
-                // Config.user pointing at that profile.
-                Config.user = Config.GetJson(path);
-                File.WriteAllText(op.FileName, Config.user.ToString());
+                // Reads the profile from disk so the export holds what is stored; Config.user stays
+                // the active profile's.
+                dynamic user = Config.GetJson(path);
+                File.WriteAllText(op.FileName, user.ToString());
             }
         }
 

@@ -149,11 +149,10 @@ namespace TorroBex
                 string path = string.Format("{0}\\Profile{1}\\user.json", Config.targetPath, subPath);
                 
                 // The exported text is re-read from the profile's user.json on disk, so unsaved
-                // in-memory changes are not exported, and Config.user is replaced as a side
-                // effect.
-                Config.user = Config.GetJson(path);
+                // in-memory changes are not exported, and Config.user stays the active profile's.
+                object user = Config.GetJson(path);
 
-                File.WriteAllText(openFileDialog.FileName, Config.user.ToString());
+                File.WriteAllText(openFileDialog.FileName, user.ToString());
             }
         }
 

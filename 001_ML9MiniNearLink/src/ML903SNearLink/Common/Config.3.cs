@@ -10,8 +10,12 @@ namespace ML903SNearLink.Common
             {
                 // The local shadows the static property, so the static is set explicitly below.
                 var user = GetJson(path);
+                // The imported settings are written to their profile; the active profile's
+                // settings stay in memory.
+                var active = Config.user;
                 Config.user = user;
                 SaveParam(file, "");
+                Config.user = active;
                 return true;
             });
             // Blocks the caller until the task finishes; an exception from GetJson or SaveParam

@@ -11,8 +11,12 @@ namespace ML9MiniNearLink.Common
             var result = Task.Run(() =>
             {
                 object js = GetJson(path);
+                // The imported settings are written to their profile; the active profile's
+                // settings stay in memory.
+                object active = user;
                 user = js;
                 SaveParam(file , "");
+                user = active;
                 return true;
             }).Result;
             // Only true can be returned; exceptions from GetJson or SaveParam surface as

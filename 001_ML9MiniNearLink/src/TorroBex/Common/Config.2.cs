@@ -17,8 +17,12 @@ namespace TorroBex.Common
             Task<bool> task = Task.Run(() =>
             {
                 object obj = GetJson(path);
+                // The imported settings are written to their profile; the active profile's
+                // settings stay in memory.
+                object active = user;
                 user = obj;
                 SaveParam(file, "");
+                user = active;
                 return true;
             });
             // Result rethrows any failure from the task wrapped in an AggregateException.
