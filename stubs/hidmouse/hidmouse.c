@@ -30,11 +30,14 @@ static void log_call(const char *format, ...)
     fclose(file);
 }
 
-static void log_bytes(const unsigned char *data, int length)
+/* One line, written in one append, so that calls from tests running side by side don't mix. */
+static void log_bytes(const char *head, const unsigned char *data, int length)
 {
+    char line[64 + 3 * 256];
+    int used = sprintf(line, "%s", head);
     for (int i = 0; i < length; i++)
-        log_call(" %02X", data[i]);
-    log_call("\n");
+        used += sprintf(line + used, " %02X", data[i]);
+    log_call("%s\n", line);
 }
 
 int get_dll_version(void) { log_call("get_dll_version\n"); return 1; }
@@ -69,15 +72,17 @@ int get_tlv(int dev_id) { log_call("get_tlv %d\n", dev_id); return 0; }
 
 int set_vendor_defined(int dev_id, unsigned char length, const unsigned char *data)
 {
-    log_call("set_vendor_defined %d", dev_id);
-    log_bytes(data, length);
+    char head[32];
+    sprintf(head, "set_vendor_defined %d", dev_id);
+    log_bytes(head, data, length);
     return 0;
 }
 
 int set_keymap(int dev_id, unsigned char keyindex, unsigned char length, const unsigned char *keycode)
 {
-    log_call("set_keymap %d %d", dev_id, keyindex);
-    log_bytes(keycode, length);
+    char head[32];
+    sprintf(head, "set_keymap %d %d", dev_id, keyindex);
+    log_bytes(head, keycode, length);
     return 0;
 }
 
