@@ -52,6 +52,7 @@ namespace IxmeNia.Common
             object value = Configs.Param.GetType().GetProperty(key).GetValue(Configs.Param, null);
             if (value != null)
             {
+                success = true;
                 message = value.ToString();
             }
             else
