@@ -90,8 +90,8 @@ namespace IxmeNia.Common
         MenuInfo temp = new MenuInfo();
         temp.id = (i + 1).ToString();
         temp.title = arr_title[i];
-        temp.icon = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + arr_img[i] + ".png", UriKind.Relative));
-        temp.icon2 = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + arr_img[i] + "_s.png", UriKind.Relative));
+        temp.icon = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + arr_img[i] + ".png", UriKind.Absolute));
+        temp.icon2 = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + arr_img[i] + "_s.png", UriKind.Absolute));
 
         menuInfos.Add(temp);
       }
