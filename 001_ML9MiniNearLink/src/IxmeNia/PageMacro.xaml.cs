@@ -284,7 +284,9 @@ namespace IxmeNia
                         // are the ones that match.
                         foreach(String value in dictMouseButton.Keys)
                         {
-                            if(value == buttonStatus.selInfo.key)
+                            string pressCode = dictMouseButtonValue[dictMouseButton[value]];
+                            string code = buttonStatus.selInfo.key_message;
+                            if(value == buttonStatus.selInfo.key && (code == pressCode || code == pressCode.Substring(0, 2) + "0000"))
                             {
                                 flag = true;
                                 break;
@@ -581,8 +583,7 @@ namespace IxmeNia
         {
             try
             {
-                selMacro.status = curStatus;
-                selMacro.MacroInfos = new string[macroInfos.Count];
+                string[] newInfos = new string[macroInfos.Count];
                 key_checks = new List<string>();
                 for (int i = 0; i < macroInfos.Count; i++)
                 {
@@ -624,7 +625,7 @@ namespace IxmeNia
                         return;
                     }
                     //保存
-                    selMacro.MacroInfos[i] = string.Format("{0} {1} {2} {3} {4} {5}", macroInfo.id, macroInfo.interval, macroInfo.device, macroInfo.flag, macroInfo.key, macroInfo.key_message);
+                    newInfos[i] = string.Format("{0} {1} {2} {3} {4} {5}", macroInfo.id, macroInfo.interval, macroInfo.device, macroInfo.flag, macroInfo.key, macroInfo.key_message);
                 }
                 if (key_checks.Count > 0)
                 {
@@ -634,6 +635,8 @@ namespace IxmeNia
                     }, MessageBoxWindow.ButtonType.OK);
                     return;
                 }
+                selMacro.status = curStatus;
+                selMacro.MacroInfos = newInfos;
                 bool isMarco = false;
                 // An existing macro is replaced in place by id, keeping its position. A macro not
                 // found by id is appended.
