@@ -98,9 +98,9 @@ namespace ML903NearLink.Common
                 // the same order.
                 menuInfo.id = (i + 1).ToString();
                 menuInfo.title = strs[i];
-                menuInfo.icon = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + icon[i] + ".png", UriKind.Relative));
+                menuInfo.icon = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + icon[i] + ".png", UriKind.Absolute));
                 // icon2 loads the "_s" image, the second icon for each menu item.
-                menuInfo.icon2 = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + icon[i] + "_s.png", UriKind.Relative));
+                menuInfo.icon2 = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + icon[i] + "_s.png", UriKind.Absolute));
                 menuInfos.Add(menuInfo);
             }
         }
