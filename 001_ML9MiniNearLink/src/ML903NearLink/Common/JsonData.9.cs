@@ -114,13 +114,13 @@ namespace ML903NearLink.Common
             {
                 StreamReader streamReader = new StreamReader(file, Encoding.GetEncoding("utf-8"));
                 string text = streamReader.ReadToEnd();
+                // The reader is closed before the writer, or the restore below, opens the same
+                // path. In the other order the writer would fail while the file is still held open.
+                streamReader.Close();
                 // Throws when the file is not a JSON object, which sends control to the restore
                 // path.
                 dynamic val = JObject.Parse(text);
                 val[valueName] = JToken.Parse(json);
-                // The reader is closed before the writer opens the same path. In the other order
-                // the writer would fail while the file is still held open.
-                streamReader.Close();
                 StreamWriter streamWriter = new StreamWriter(file);
                 streamWriter.Write(val.ToString(Formatting.Indented));
                 streamWriter.WriteLine();
@@ -157,9 +157,9 @@ namespace ML903NearLink.Common
             {
                 StreamReader streamReader = new StreamReader(file, Encoding.GetEncoding("utf-8"));
                 string text = streamReader.ReadToEnd();
+                streamReader.Close();
                 dynamic val = JObject.Parse(text);
                 val[valueName] = JToken.Parse(json);
-                streamReader.Close();
                 StreamWriter streamWriter = new StreamWriter(file);
                 streamWriter.Write(val.ToString(Formatting.Indented));
                 streamWriter.WriteLine();
@@ -194,9 +194,9 @@ namespace ML903NearLink.Common
             {
                 StreamReader streamReader = new StreamReader(file, Encoding.GetEncoding("utf-8"));
                 string text = streamReader.ReadToEnd();
+                streamReader.Close();
                 dynamic val = JObject.Parse(text);
                 val[valueName] = JToken.Parse(json);
-                streamReader.Close();
                 StreamWriter streamWriter = new StreamWriter(file);
                 streamWriter.Write(val.ToString(Formatting.Indented));
                 streamWriter.WriteLine();
