@@ -335,6 +335,19 @@ namespace ML903NearLink
             return fwVer;
         }
 
+        private static int CompareFwVer(string a, string b)
+        {
+            string[] pa = a.Split('.');
+            string[] pb = b.Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                int x = i < pa.Length ? int.Parse(pa[i]) : 0;
+                int y = i < pb.Length ? int.Parse(pb[i]) : 0;
+                if (x != y) return x.CompareTo(y);
+            }
+            return 0;
+        }
+
         private void Btn_FwUpgrade_Click(object sender, RoutedEventArgs e)
         {
             if (!Config.isOpenMouse)
@@ -343,7 +356,7 @@ namespace ML903NearLink
                                       Universal.LanguageString("tips"), r => { }, MessageBoxWindow.ButtonType.OK);
                 return;
             }
-            bool hasFileNewFw = mouseFileFwVer != "" && int.Parse(mouseFileFwVer.Replace(".", "")) > int.Parse(Config.CurrentDevice.mainDeviceInfo.ver.Replace(".", ""));
+            bool hasFileNewFw = mouseFileFwVer != "" && CompareFwVer(mouseFileFwVer, Config.CurrentDevice.mainDeviceInfo.ver) > 0;
             if (!hasFileNewFw)
             {
                 MessageBoxHelper.Info((string)Application.Current.Resources["about_fw_upgrade_unable3"],
@@ -364,7 +377,7 @@ namespace ML903NearLink
 
         private void Btn_DongleUpgrade_Click(object sender, RoutedEventArgs e)
         {
-            bool hasFileNewFw = dongleFileFwVer != "" && int.Parse(dongleFileFwVer.Replace(".", "")) > int.Parse(Config.CurrentDevice.dongleDeviceInfo.ver.Replace(".", ""));
+            bool hasFileNewFw = dongleFileFwVer != "" && CompareFwVer(dongleFileFwVer, Config.CurrentDevice.dongleDeviceInfo.ver) > 0;
             if (!hasFileNewFw)
             {
                 MessageBoxHelper.Info(Universal.LanguageString("about_fw_upgrade_unable3"),
