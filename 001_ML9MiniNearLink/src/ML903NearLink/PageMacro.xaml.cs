@@ -641,12 +641,11 @@ namespace ML903NearLink
         {
             try
             {
-                selMacro.status = curStatus;
-                selMacro.MacroInfos = new string[macroInfos.Count];
+                string[] infos = new string[macroInfos.Count];
                 key_checks = new List<string>();
                 // Each ↑ must match an earlier ↓ of the same key, and no ↓ may be left open at the
-                // end. When a check fails, the save stops after selMacro.MacroInfos was already
-                // reallocated, so that array may be partly filled.
+                // end. When a check fails, the save stops and selMacro keeps its previous status
+                // and steps.
                 for (int i = 0; i < macroInfos.Count; i++)
                 {
                     MacroInfo m = macroInfos[i];
@@ -686,7 +685,7 @@ namespace ML903NearLink
                     // Six space-separated fields: id interval device flag key key_message.
                     // list_box_SelectionChanged parses them back by position. device is recorded
                     // as "", which leaves two adjacent spaces in the string.
-                    selMacro.MacroInfos[i] = string.Format("{0} {1} {2} {3} {4} {5}", m.id, m.interval, m.device,
+                    infos[i] = string.Format("{0} {1} {2} {3} {4} {5}", m.id, m.interval, m.device,
                         m.flag, m.key, m.key_message);
                 }
                 if (key_checks.Count > 0)
@@ -698,6 +697,8 @@ namespace ML903NearLink
                         MessageBoxWindow.ButtonType.OK);
                     return;
                 }
+                selMacro.status = curStatus;
+                selMacro.MacroInfos = infos;
                 bool isHaved = false;
                 for (int j = 0; j < JsonData.mouseMacro.Count; j++)
                 {
