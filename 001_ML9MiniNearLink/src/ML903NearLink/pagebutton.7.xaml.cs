@@ -307,14 +307,24 @@ namespace ML903NearLink
 						{
 							text_custom.Text = val;
 
-							// Only a single-character key name is turned back into a Key; longer
-							// names keep selKey as it was.
-							if (text_custom.Text.Length == 1)
+							// The key name is turned back into a Key, mapping display names from
+							// escapes back to their key names first.
+							if (text_custom.Text.Length > 0)
 							{
 								try
 								{
 									var kc = new KeyConverter();
-									selKey = (Key)kc.ConvertFromString(val);
+									var keyName = val;
+									foreach (string item in escapes)
+									{
+										var array = item.Split(' ');
+										if (array.Length == 2 && array[1] == val)
+										{
+											keyName = array[0];
+											break;
+										}
+									}
+									selKey = (Key)kc.ConvertFromString(keyName);
 								}
 								catch (Exception)
 								{
