@@ -98,8 +98,8 @@ namespace ML903SNearLink.Common
 				mi.title = titles[i];
 				// Each menu entry needs a normal icon and an "_s" variant; titles and images must
 				// stay the same length and in the same order.
-				mi.icon = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + images[i] + ".png", UriKind.Relative));
-				mi.icon2 = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + images[i] + "_s.png", UriKind.Relative));
+				mi.icon = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + images[i] + ".png", UriKind.Absolute));
+				mi.icon2 = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + images[i] + "_s.png", UriKind.Absolute));
 				menuInfos.Add(mi);
 			}
 		}
