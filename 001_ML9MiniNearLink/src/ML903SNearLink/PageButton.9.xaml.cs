@@ -271,6 +271,7 @@ namespace ML903SNearLink
             listSystemKey = new List<Key>();
             InitCustomKeyGroup();
             text_custom.Text = "";
+            selKey = Key.None;
             string key = ((TextBlock)button_select.Content).Text;
             // Splits a stored label such as "Ctrl+Shift+A" back into boxes and a main key.
             string[] listKey = key.Split(new[] { '+' });
@@ -301,14 +302,15 @@ namespace ML903SNearLink
                         if (!ML9Driver.Universal.isChinese(subKey) && !listPredefine.Contains(subKey))
                         {
                             text_custom.Text = subKey;
-                            // Only a single-character name is converted back to a Key. Longer
-                            // names leave selKey as it was before this call.
-                            if (text_custom.Text.Length == 1)
+                            // The name is converted back to a Key, using the escape table for
+                            // display labels. Unknown names give Key.None.
+                            if (text_custom.Text.Length >= 1)
                             {
                                 try
                                 {
+                                    string escName = escapes.Select(entry => entry.Split(' ')).FirstOrDefault(pair => pair.Length == 2 && pair[1] == subKey)?[0];
                                     KeyConverter converter = new KeyConverter();
-                                    selKey = (Key)converter.ConvertFromString(subKey);
+                                    selKey = (Key)converter.ConvertFromString(escName ?? subKey);
                                 }
                                 catch (Exception)
                                 {
