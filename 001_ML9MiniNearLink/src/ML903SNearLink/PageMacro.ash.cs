@@ -423,7 +423,7 @@ namespace ML903SNearLink
                         bool isMouse = false;
                         foreach (string mc in dictMouseButton.Keys)
                         {
-                            if (mc == buttonStatus.selInfo.key)
+                            if (mc == buttonStatus.selInfo.key && dictMouseButtonValue.Values.Any(v => v == buttonStatus.selInfo.key_message || v.Substring(0, 2) + "0000" == buttonStatus.selInfo.key_message))
                             {
                                 isMouse = true;
                                 break;
@@ -722,10 +722,8 @@ namespace ML903SNearLink
             {
                 // Validates the steps in order: every ↑ needs an earlier unmatched ↓ of the same
                 // key, and every step needs a key code. A failure shows a message and returns
-                // before anything is stored, but selMacro's status and MacroInfos may already be
-                // partly overwritten.
-                selMacro.status = curStatus;
-                selMacro.MacroInfos = new string[macroInfos.Count];
+                // before anything is stored or selMacro is changed.
+                string[] newInfos = new string[macroInfos.Count];
                 key_checks = new List<String>();
                 for (int i = 0; i < macroInfos.Count; i++)
                 {
@@ -762,7 +760,7 @@ namespace ML903SNearLink
                     // by single spaces. Device is empty for recorded steps, which gives two spaces
                     // in a row. Split(' ') still returns six parts because of that. None of the
                     // fields may contain a space.
-                    selMacro.MacroInfos[i] = string.Format("{0} {1} {2} {3} {4} {5}", info.id, info.interval, info.device, info.flag, info.key, info.key_message);
+                    newInfos[i] = string.Format("{0} {1} {2} {3} {4} {5}", info.id, info.interval, info.device, info.flag, info.key, info.key_message);
                 }
                 // Keys pressed but never released make the macro invalid.
                 if (key_checks.Count > 0)
@@ -773,6 +771,8 @@ namespace ML903SNearLink
                     }, MessageBoxDemo.Components.MessageBoxWindow.ButtonType.OK);
                     return;
                 }
+                selMacro.status = curStatus;
+                selMacro.MacroInfos = newInfos;
                 bool isFind = false;
                 for (int i = 0; i < JsonData.mouseMacro.Count; i++)
                 {
@@ -931,13 +931,13 @@ namespace ML903SNearLink
                 {
                     string json = selMacro.MacroInfos[i];
                     string[] vs = json.Split(' ');
-                    if (vs.Length < 6)
+                    if (vs.Length < 6 || !long.TryParse(vs[0], out long stepId))
                     {
                         return;
                     }
                     MacroInfo info = new MacroInfo()
                     {
-                        id = long.Parse(vs[0]),
+                        id = stepId,
                         interval = vs[1],
                         interval_orginal = vs[1],
                         device = vs[2],
