@@ -67,6 +67,7 @@ namespace ML9MiniNearLink.Common
             object value = property != null ? property.GetValue(Configs.Param, null) : null;
             if (value != null)
             {
+                found = true;
                 result = value.ToString();
             }
             else
