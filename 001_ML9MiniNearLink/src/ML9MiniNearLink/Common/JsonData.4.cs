@@ -267,8 +267,8 @@ namespace ML9MiniNearLink.Common
                 menuInfo.id = (i + 1).ToString();
                 menuInfo.title = names[i];
                 // Each entry has a normal icon and a selected icon with the "_s" suffix.
-                menuInfo.icon = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + icons[i] + ".png", UriKind.Relative));
-                menuInfo.icon2 = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + icons[i] + "_s.png", UriKind.Relative));
+                menuInfo.icon = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + icons[i] + ".png", UriKind.Absolute));
+                menuInfo.icon2 = GetImageSource(new Uri(Environment.CurrentDirectory + "/Image/" + icons[i] + "_s.png", UriKind.Absolute));
                 menuInfos.Add(menuInfo);
             }
         }
