@@ -84,6 +84,8 @@ namespace ML9MiniNearLink
                 // main key instead of waiting for one.
                 if (key == Key.LWin || key == Key.RWin)  //win键
                 {
+                    text_custom.Text = "";
+                    selKey = Key.None;
                     SendKeyGroup(Key.None);
                 }
             }
