@@ -276,9 +276,10 @@ namespace ML9MiniNearLink
                         newKeyMessage = buttonStatus.selInfo.key_message;
 
                         bool ismouse = false;
+                        string selMessage = buttonStatus.selInfo.key_message;
                         foreach (var item in dictMouseButton.Keys)
                         {
-                            if (item == buttonStatus.selInfo.key)
+                            if (item == buttonStatus.selInfo.key && (dictMouseButtonValue.ContainsValue(selMessage) || selMessage.EndsWith("0000")))
                             {
                                 ismouse = true;
                                 break;
@@ -551,10 +552,9 @@ namespace ML9MiniNearLink
         {
             try
             {
-                selMacro.status = curStatus;
-                // A new array of the same length replaces the stored steps; entries are filled in
-                // list order.
-                selMacro.MacroInfos = new string[macroInfos.Count];
+                // A new array of the same length replaces the stored steps once every step passes
+                // the checks; entries are filled in list order.
+                string[] infos = new string[macroInfos.Count];
                 key_checks = new List<string>();
                 for (int i = 0; i < macroInfos.Count; i++)
                 {
@@ -589,7 +589,7 @@ namespace ML9MiniNearLink
                     // Each step is stored as six space-separated fields: id, interval, device,
                     // flag, key, key_message. list_box_SelectionChanged splits on ' ' and needs at
                     // least six parts, so no field may contain a space.
-                    selMacro.MacroInfos[i] = string.Format("{0} {1} {2} {3} {4} {5}", macroInfo.id, macroInfo.interval, macroInfo.device, macroInfo.flag, macroInfo.key, macroInfo.key_message);
+                    infos[i] = string.Format("{0} {1} {2} {3} {4} {5}", macroInfo.id, macroInfo.interval, macroInfo.device, macroInfo.flag, macroInfo.key, macroInfo.key_message);
 
                 }
                 if (key_checks.Count > 0)
@@ -597,6 +597,8 @@ namespace ML9MiniNearLink
                     MessageBoxHelper.Info(string.Format((string)System.Windows.Application.Current.Resources["macro_record_tips1"], string.Join(",", key_checks)), Universal.LanguageString("tips"), (callback) => { }, MessageBoxWindow.ButtonType.OK);
                     return;
                 }
+                selMacro.status = curStatus;
+                selMacro.MacroInfos = infos;
                 // If the macro id is already in the list its entry is replaced; otherwise it is
                 // appended, so a macro is never stored twice.
                 bool hasChange = false;
