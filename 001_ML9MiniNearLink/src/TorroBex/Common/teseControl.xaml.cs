@@ -60,6 +60,7 @@ namespace TorroBex.Common
 
             if (config != null)
             {
+                State = true;
                 Value = config.ToString();
             }
             else
@@ -69,8 +70,7 @@ namespace TorroBex.Common
                 Value = $"{key}: 参数不存在";
             }
 
-            // State is never set to true, so callers get false even when the value was found; only
-            // Value tells the cases apart.
+            // State is true only when the value was found; otherwise Value holds the message above.
             return (State, Value);
         }
 
