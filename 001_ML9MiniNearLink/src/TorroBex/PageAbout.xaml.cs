@@ -190,7 +190,7 @@ namespace TorroBex
                 MessageBoxHelper.Info(string.Format((string)Application.Current.Resources["about_fw_upgrade_unable1"],"\r\n"), Universal.LanguageString("tips"), (a) => { }, MessageBoxWindow.ButtonType.OK);
                 return;
             }
-            if(mouseFileFwVer=="" || (int.Parse(mouseFileFwVer.Replace(".","")) <= int.Parse(Config.CurrentDevice.mainDeviceInfo.ver.Replace(".", ""))))
+            if(mouseFileFwVer=="" || CompareVer(mouseFileFwVer, Config.CurrentDevice.mainDeviceInfo.ver) <= 0)
             {
                 MessageBoxHelper.Info((string)Application.Current.Resources["about_fw_upgrade_unable3"], Universal.LanguageString("tips"), (a) => { }, MessageBoxWindow.ButtonType.OK);
                 return;
@@ -212,7 +212,7 @@ namespace TorroBex
         {
             // Same rule as the mouse check: the package must be strictly newer than the running
             // dongle firmware.
-            if (dongleFileFwVer == "" || (int.Parse(dongleFileFwVer.Replace(".", "")) <= int.Parse(Config.CurrentDevice.dongleDeviceInfo.ver.Replace(".", ""))))
+            if (dongleFileFwVer == "" || CompareVer(dongleFileFwVer, Config.CurrentDevice.dongleDeviceInfo.ver) <= 0)
             {
                 MessageBoxHelper.Info(Universal.LanguageString("about_fw_upgrade_unable3"), Universal.LanguageString("tips"), (a) => { }, MessageBoxWindow.ButtonType.OK);
                 return;
@@ -224,6 +224,19 @@ namespace TorroBex
                     StartOTA(false);
                 }
             }, MessageBoxWindow.ButtonType.OKCancel);
+        }
+
+        private static int CompareVer(string a, string b)
+        {
+            string[] x = a.Split('.');
+            string[] y = b.Split('.');
+            for (int i = 0; i < Math.Max(x.Length, y.Length); i++)
+            {
+                int m = i < x.Length ? int.Parse(x[i]) : 0;
+                int n = i < y.Length ? int.Parse(y[i]) : 0;
+                if (m != n) return m.CompareTo(n);
+            }
+            return 0;
         }
 
         /// <summary>
@@ -351,7 +364,7 @@ namespace TorroBex
                 {
                     // An explicit success line from the tool reports at once, and the timer is
                     // disposed so that it cannot show a second success box.
-                    timerDone.Dispose();
+                    timerDone?.Dispose();
                     await Task.Delay(500);
                     ShowMsgBox(Universal.LanguageString("about_upgrade_success") + Universal.LanguageString("about_restart"));
                 }
@@ -365,6 +378,7 @@ namespace TorroBex
             if (!logContinue)
             {
                 LogHelper.logInfo("!logContinue");
+                ((System.Timers.Timer)sender).Stop();
                 ShowMsgBox(Universal.LanguageString("about_upgrade_success") + Universal.LanguageString("about_restart"));
             }
         }
