@@ -416,7 +416,7 @@ namespace TorroBex
                     }
                     else
                     {
-                        isKeyNameEqualsOpenUrl = true;
+                        isKeyNameEqualsOpenUrl = false;
                     }
                     KeySet(item.name, item.code, "", "", "", "", "");
                 }
