@@ -401,10 +401,9 @@ namespace TorroBex
             string curColor = "#" + lbl.Background.ToString().Substring(3);
             foreach (MouseSensity ms in JsonData.mouseSensities)
             {
-                // This compares object references, not text. It matches only when the Tag holds
-                // the same string object as the title, and curSensity keeps its earlier value if
-                // nothing matches.
-                if ((object)ms.title == lbl.Tag)
+                // This compares the Tag text with the title, and curSensity keeps its earlier
+                // value if nothing matches.
+                if (ms.title == lbl.Tag.ToString())
                 {
                     curSensity = ms;
                     break;
