@@ -59,10 +59,11 @@ namespace ML903SNearLink.Common
             string item = "";
             // GetProperty returns null for an unknown key, so the GetValue call throws before the
             // null check below; that branch is reached only when the property exists but holds
-            // null. The flag is returned as false on every path.
+            // null. The flag is true only when a value was found.
             object value = Configs.Param.GetType().GetProperty(key).GetValue(Configs.Param, null);
             if (value != null)
             {
+                flag = true;
                 item = value.ToString() ;
             }
             else
