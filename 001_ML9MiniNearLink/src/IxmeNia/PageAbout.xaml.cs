@@ -86,7 +86,7 @@ namespace IxmeNia
 
         private static bool IsNewer(string fileVer, string deviceVer)
         {
-            return fileVer != "" && int.Parse(fileVer.Replace(".", "")) > int.Parse(deviceVer.Replace(".", ""));
+            return fileVer != "" && new Version(fileVer) > new Version(deviceVer);
         }
 
         private void Btn_FwUpgrade_Click(object sender, RoutedEventArgs e)

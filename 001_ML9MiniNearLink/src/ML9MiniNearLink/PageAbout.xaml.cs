@@ -90,8 +90,8 @@ namespace ML9MiniNearLink
             if (Config.CurrentDevice.dongleDeviceInfo.ver.Replace("0", "").Replace(".", "").Length == 0)
             {
                 // The dongle reports no version, but the button stays enabled when the 903 mini
-                // dongle flag is set and the mouse version, with dots removed, is at least 1060.
-                if (ML9Driver.Common.Config.is903MiniDongleConnect && int.Parse(Config.CurrentDevice.mainDeviceInfo.ver.Replace(".", "")) >= 1060)
+                // dongle flag is set and the mouse version is at least 1.0.6.0.
+                if (ML9Driver.Common.Config.is903MiniDongleConnect && new Version(Config.CurrentDevice.mainDeviceInfo.ver) >= new Version("1.0.6.0"))
                 {
                     Btn_DongleUpgrade.IsEnabled = true;
                 }
@@ -202,7 +202,7 @@ namespace ML9MiniNearLink
                 return;
             }
 
-            if (int.Parse(Config.CurrentDevice.mainDeviceInfo.ver.Replace(".", "")) < 1600 && ML9Driver.Common.Config.is903MiniDongleConnect)
+            if (new Version(Config.CurrentDevice.mainDeviceInfo.ver) < new Version("1.6.0.0") && ML9Driver.Common.Config.is903MiniDongleConnect)
             {
                
                 MessageBoxDemo.Components.MessageBoxHelper.Info(string.Format((string)Application.Current.Resources["about_fw_upgrade_unable5"], "\r\n"), ML9Driver.Universal.LanguageString("tips"), (callback) =>
@@ -212,7 +212,7 @@ namespace ML9MiniNearLink
                 return;
             }
 
-            if (!(mouseFileFwVer != "" && int.Parse(mouseFileFwVer.Replace(".", "")) > int.Parse(Config.CurrentDevice.mainDeviceInfo.ver.Replace(".", ""))))
+            if (!(mouseFileFwVer != "" && new Version(mouseFileFwVer) > new Version(Config.CurrentDevice.mainDeviceInfo.ver)))
             {
                 MessageBoxDemo.Components.MessageBoxHelper.Info((string)Application.Current.Resources["about_fw_upgrade_unable3"], ML9Driver.Universal.LanguageString("tips"), (callback) =>
                 {
@@ -239,7 +239,7 @@ namespace ML9MiniNearLink
         {
             // This uses the same strictly-greater rule as the mouse check, applied to the dongle
             // file version and the dongle version.
-            if (!(dongleFileFwVer != "" && int.Parse(dongleFileFwVer.Replace(".", "")) > int.Parse(Config.CurrentDevice.dongleDeviceInfo.ver.Replace(".", ""))))
+            if (!(dongleFileFwVer != "" && new Version(dongleFileFwVer) > new Version(Config.CurrentDevice.dongleDeviceInfo.ver)))
             {
                 MessageBoxDemo.Components.MessageBoxHelper.Info(ML9Driver.Universal.LanguageString("about_fw_upgrade_unable3"), ML9Driver.Universal.LanguageString("tips"), (callback) =>
                 {
