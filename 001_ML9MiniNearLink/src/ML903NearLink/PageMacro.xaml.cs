@@ -325,7 +325,7 @@ namespace ML903NearLink
                         bool isMouse = false;
                         foreach (string key in dictMouseButton.Keys)
                         {
-                            if (key == buttonStatus.selInfo.key)
+                            if (key == buttonStatus.selInfo.key && dictMouseButtonValue.Values.Any(v => v == buttonStatus.selInfo.key_message || v.Substring(0, 2) + "0000" == buttonStatus.selInfo.key_message))
                             {
                                 isMouse = true;
                                 break;

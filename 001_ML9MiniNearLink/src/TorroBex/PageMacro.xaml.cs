@@ -377,7 +377,7 @@ namespace TorroBex
                         buttonStatus.selInfo.interval = text_interval.Text + "ms";
                         newKeyMessage = buttonStatus.selInfo.key_message;
 
-                        if (dictMouseButton.Keys.Any(m => { return m == buttonStatus.selInfo.key; }))
+                        if (dictMouseButton.Keys.Any(m => { return m == buttonStatus.selInfo.key; }) && dictMouseButtonValue.Values.Any(v => v == buttonStatus.selInfo.key_message || v.Substring(0, 2) + "0000" == buttonStatus.selInfo.key_message))
                         {
                             cb_operation.SelectedIndex = 0;
                             // The lookup uses the values list of dictMouseButton, which holds each
