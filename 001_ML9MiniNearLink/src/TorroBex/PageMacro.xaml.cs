@@ -675,12 +675,8 @@ namespace TorroBex
         {
             try
             {
-                // 保存间隔模式
-                selMacro.status = curStatus;
-
-
                 // 添加数据 	MacroInfos,可以为0个或多个
-                selMacro.MacroInfos = new string[macroInfos.Count];
+                string[] infos = new string[macroInfos.Count];
 
                 key_checks = new List<string>();
                 for (var n = 0; n < macroInfos.Count; n++)
@@ -719,7 +715,7 @@ namespace TorroBex
                     // Each step is stored as six space-separated fields: id, interval, device,
                     // flag, key, key_message. list_box_SelectionChanged reads them back in the
                     // same order, so the two must change together.
-                    selMacro.MacroInfos[n] = string.Format("{0} {1} {2} {3} {4} {5}", item.id, item.interval, item.device, item.flag, item.key, item.key_message);
+                    infos[n] = string.Format("{0} {1} {2} {3} {4} {5}", item.id, item.interval, item.device, item.flag, item.key, item.key_message);
                 }
 
                 // Presses still open at the end block the save, and the open keys are listed by
@@ -729,6 +725,9 @@ namespace TorroBex
                     MessageBoxHelper.Info(string.Format((string)Application.Current.Resources["macro_record_tips1"], string.Join(",", key_checks)), Universal.LanguageString("tips"), (callback) => { }, MessageBoxWindow.ButtonType.OK);
                     return;
                 }
+                // 保存间隔模式
+                selMacro.status = curStatus;
+                selMacro.MacroInfos = infos;
 
                 bool isExist = false;
                 for (var i = 0; i < JsonData.mouseMacro.Count; i++)
