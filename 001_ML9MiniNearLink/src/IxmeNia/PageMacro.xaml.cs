@@ -788,12 +788,12 @@ namespace IxmeNia
                     string[] vs = info.Split(' ');
                     // An entry with fewer than six fields ends the load at this point, before the
                     // list is bound and before the delay mode is read from status.
-                    if (vs.Length < 6)
+                    if (vs.Length < 6 || !long.TryParse(vs[0], out long stepId))
                     {
                         return;
                     }
                     MacroInfo macroInfo = new MacroInfo();
-                    macroInfo.id = long.Parse(vs[0]);
+                    macroInfo.id = stepId;
                     macroInfo.interval = vs[1];
                     macroInfo.interval_orginal = vs[1];
                     macroInfo.device = vs[2];

@@ -861,12 +861,12 @@ namespace ML903NearLink
                     // Parsing stops at the first step with fewer than six fields. The steps before
                     // it are loaded, but the list is never bound, and status and the radio buttons
                     // are not updated.
-                    if (temp.Length < 6)
+                    if (temp.Length < 6 || !long.TryParse(temp[0], out long stepId))
                     {
                         return;
                     }
                     MacroInfo m = new MacroInfo();
-                    m.id = long.Parse(temp[0]);
+                    m.id = stepId;
                     m.interval = temp[1];
                     m.interval_orginal = temp[1];
                     m.device = temp[2];

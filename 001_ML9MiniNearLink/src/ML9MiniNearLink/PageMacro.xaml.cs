@@ -753,7 +753,7 @@ namespace ML9MiniNearLink
                     // device is written as an empty string, which still leaves six parts after
                     // splitting, because the empty field sits between two spaces.
                     string[] vs = info.Split(' ');
-                    if (vs.Length < 6)
+                    if (vs.Length < 6 || !long.TryParse(vs[0], out long stepId))
                     {
                         // A stored step with fewer than six fields stops loading: steps read so
                         // far stay in the local list, but the list is never bound and the radio
@@ -762,7 +762,7 @@ namespace ML9MiniNearLink
                     }
                     MacroInfo macroInfo = new MacroInfo()
                     {
-                        id = long.Parse(vs[0]),
+                        id = stepId,
                         interval = vs[1],
                         interval_orginal = vs[1],
                         device = vs[2],

@@ -881,12 +881,12 @@ namespace TorroBex
                     // Split(' ') still yields six parts. A line with fewer parts stops loading
                     // there, leaving the rest of the macro unread and the list unbound.
                     string[] infos = info.Split(' ');
-                    if (infos.Length < 6)
+                    if (infos.Length < 6 || !long.TryParse(infos[0], out long stepId))
                     {
                         return;
                     }
                     MacroInfo item = new MacroInfo();
-                    item.id = long.Parse(infos[0]);
+                    item.id = stepId;
                     item.interval = infos[1];
                     item.interval_orginal = infos[1];
                     item.device = infos[2];
