@@ -256,6 +256,7 @@ namespace IxmeNia
             listSystemKey = new List<Key>();
             InitCustomKeyGroup();
             text_custom.Text = "";
+            selKey = Key.None;
             string val = ((TextBlock)button_select.Content).Text;
             string[] s = val.Split('+');
 
@@ -287,15 +288,16 @@ namespace IxmeNia
                         if (!Universal.isChinese(key) && !listPredefine.Contains(key))
                         {
                             text_custom.Text = key;
-                            // Only single-character names are turned back into a Key. If the
-                            // conversion fails, selKey falls back to Key.None.
-                            if (text_custom.Text.Length == 1)
+                            // The name is turned back into a Key, using the escape table for
+                            // display labels. If the conversion fails, selKey falls back to Key.None.
+                            if (text_custom.Text.Length >= 1)
                             {
                                 //用KeyConverter类型转换键值字符串->Keys
                                 KeyConverter kc = new KeyConverter();
                                 try
                                 {
-                                    selKey = (Key)kc.ConvertFromString(key);
+                                    string escName = escapes.Select(entry => entry.Split(' ')).FirstOrDefault(pair => pair.Length == 2 && pair[1] == key)?[0];
+                                    selKey = (Key)kc.ConvertFromString(escName ?? key);
                                 }
                                 catch (Exception) { selKey = Key.None; }
                             }

@@ -279,6 +279,7 @@ namespace ML903NearLink
 			listSystemKey = new List<Key>();
 			InitCustomKeyGroup();
 			text_custom.Text = "";
+			selKey = Key.None;
 			var titmp = ((TextBlock)button_select.Content).Text;
 			var tiarr = titmp.Split('+');
 			for (int i = 0; i < tiarr.Length; i++)

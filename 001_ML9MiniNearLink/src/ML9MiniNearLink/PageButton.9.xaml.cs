@@ -290,6 +290,7 @@ namespace ML9MiniNearLink
             listSystemKey = new List<Key>();
             InitCustomKeyGroup();
             text_custom.Text = "";
+            selKey = Key.None;
 
             // The current binding is rebuilt by splitting its shown title on "+"; the modifier
             // names here must match the displayed names exactly.
@@ -317,17 +318,18 @@ namespace ML9MiniNearLink
                         listSystemKey.Add(checkKeys[2]);
                         break;
                     default:
-                        // Only a single-character leftover is turned back into selKey; longer
-                        // names stay as text only and leave selKey unchanged.
+                        // The leftover is turned back into selKey, using the escape table for
+                        // display labels. Unknown names give Key.None.
                         if (!Universal.isChinese(item) && !listPredefine.Contains(item)) // 不能为中文或者预定义的鼠标按键名称
                         {
                             text_custom.Text = item;
-                            if (text_custom.Text.Length == 1)
+                            if (text_custom.Text.Length >= 1)
                             {
                                 try
                                 {
+                                    string escName = escapes.Select(entry => entry.Split(' ')).FirstOrDefault(pair => pair.Length == 2 && pair[1] == item)?[0];
                                     KeyConverter keyConverter = new KeyConverter();
-                                    selKey = (Key)keyConverter.ConvertFromString(item);
+                                    selKey = (Key)keyConverter.ConvertFromString(escName ?? item);
                                 }
                                 catch (Exception)
                                 {

@@ -307,6 +307,7 @@ namespace TorroBex
             listSystemKey = new List<Key>();
             InitCustomKeyGroup();
             text_custom.Text = "";
+            selKey = Key.None;
 
             // The current binding label is parsed back into checkboxes and a custom key, splitting
             // on "+".
@@ -341,14 +342,15 @@ namespace TorroBex
                         if (!Universal.isChinese(item) && !listPredefine.Contains(item))
                         {
                             text_custom.Text = item;
-                            // Only single-character names are converted back to a Key; longer
-                            // names such as "F5" stay as text and selKey keeps its previous value.
-                            if (text_custom.Text.Length == 1)
+                            // The name is converted back to a Key, using the escape table for
+                            // display labels. Unknown names give Key.None.
+                            if (text_custom.Text.Length >= 1)
                             {
                                 try
                                 {
+                                    string escName = escapes.Select(entry => entry.Split(' ')).FirstOrDefault(pair => pair.Length == 2 && pair[1] == item)?[0];
                                     KeyConverter kc = new KeyConverter();
-                                    selKey = (Key)kc.ConvertFromString(item);
+                                    selKey = (Key)kc.ConvertFromString(escName ?? item);
                                 }
                                 catch (Exception)
                                 {
