@@ -69,6 +69,8 @@ namespace IxmeNia
                 {
                     // A Win key press is sent at once with no main key, so Win alone or Win with
                     // other modifiers takes effect without waiting for another key.
+                    text_custom.Text = "";
+                    selKey = Key.None;
                     SendKeyGroup(Key.None);
                 }
             }

@@ -75,6 +75,8 @@ namespace ML903NearLink
 				// at once with no main key.
 				if (key == Key.LWin || key == Key.RWin)
 				{
+					text_custom.Text = "";
+					selKey = Key.None;
 					SendKeyGroup(Key.None);
 				}
 			}

@@ -73,6 +73,8 @@ namespace ML903SNearLink
                 // assigned.
                 if (key == Key.LWin || key == Key.RWin)
                 {
+                    text_custom.Text = "";
+                    selKey = Key.None;
                     SendKeyGroup(Key.None);
                 }
             }

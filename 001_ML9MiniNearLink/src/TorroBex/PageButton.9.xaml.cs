@@ -79,6 +79,8 @@ namespace TorroBex
                 // bound.
                 if (key == Key.LWin || key == Key.RWin)
                 {
+                    text_custom.Text = "";
+                    selKey = Key.None;
                     SendKeyGroup(Key.None);
                 }
             }
