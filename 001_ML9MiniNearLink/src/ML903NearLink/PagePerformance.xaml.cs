@@ -412,10 +412,8 @@ namespace ML903NearLink
             LogHelper.logInfo(lbl_Color.Tag.ToString());
             foreach (MouseSensity ms in JsonData.mouseSensities)
             {
-                // Reference comparison, not string equality: it matches only when the Tag holds
-                // the same string instance as the title, which holds because the Tag is bound to
-                // that title.
-                if ((object)ms.title == lbl_Color.Tag)
+                // The Tag is bound to the level's title, so its text names the level.
+                if (ms.title == (string)lbl_Color.Tag)
                 {
                     curSensity = ms;
                     break;

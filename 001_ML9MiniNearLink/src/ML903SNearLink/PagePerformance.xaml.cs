@@ -431,7 +431,7 @@ namespace ML903SNearLink
             string color = "#" + lb.Background.ToString().Substring(3);
             foreach (var item in JsonData.mouseSensities)
             {
-                if (item.title == lb.Tag)
+                if (item.title == (string)lb.Tag)
                 {
                     curSensity = item;
                     break;

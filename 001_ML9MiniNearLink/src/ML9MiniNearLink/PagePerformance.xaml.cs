@@ -412,7 +412,7 @@ namespace ML9MiniNearLink
             string title = "";
             foreach (MouseSensity mouseSensity in JsonData.mouseSensities)
             {
-                if (mouseSensity.title == lbl.Tag)
+                if (mouseSensity.title == (string)lbl.Tag)
                 {
                     curSensity = mouseSensity;
                     break;
