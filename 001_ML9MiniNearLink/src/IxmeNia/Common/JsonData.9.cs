@@ -1,6 +1,0 @@
-namespace IxmeNia.Common
-{
-    public static partial class JsonData
-    {
-    }
-}

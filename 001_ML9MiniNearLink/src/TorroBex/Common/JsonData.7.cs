@@ -1,9 +1,0 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
-namespace TorroBex.Common
-{
-    public static partial class JsonData
-    {
-    }
-}
