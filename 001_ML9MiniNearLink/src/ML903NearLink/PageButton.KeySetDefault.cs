@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace ML903NearLink
 {
     /// <summary>
-    /// pageButton.xaml 的交互逻辑
+    /// PageButton.xaml 的交互逻辑
     /// </summary>
     public partial class PageButton : Page
     {

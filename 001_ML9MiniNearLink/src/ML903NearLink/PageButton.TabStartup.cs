@@ -9,7 +9,7 @@ using MsgBox = System.Windows.MessageBox;
 namespace ML903NearLink;
 
 /// <summary>
-/// pageButton.xaml 的交互逻辑
+/// PageButton.xaml 的交互逻辑
 /// </summary>
 public partial class PageButton : Page
 {

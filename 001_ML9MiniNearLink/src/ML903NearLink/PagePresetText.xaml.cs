@@ -12,7 +12,7 @@ using ML9Driver;
 
 namespace ML903NearLink {
     /// <summary>
-    /// PagPresetText.xaml 的交互逻辑
+    /// PagePresetText.xaml 的交互逻辑
     /// </summary>
     public partial class PagePresetText {
         private static PagePresetText _instance;
