@@ -1,7 +1,7 @@
 // Left out of the build (see README): the rest of PageButton.xaml.cs, moved unchanged. It is
 // another program's buttons page (ConfigHelper, FileIO, ControlSelectKey, CommWords, FinalExecute,
 // ImeIntegrationHelper, ...), whose classes exist nowhere in this tree; the members it shares with
-// PageButton.2-.9 are kept there, and no job calls the others.
+// the other PageButton pieces are kept there, and no job calls the others.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Left out of the build (see README): Load_DebounceList, moved unchanged from JsonData.7.cs. It
+// Left out of the build (see README): Load_DebounceList, moved unchanged from JsonData.PresetText.cs. It
 // talks another program's serial protocol (listDevices, Compile, Command, SetRoCog, lightMode,
 // SwitchLight, Log, NativeMethods), whose classes exist nowhere in this tree, and no job calls it:
 // Set_Performance sends the debounce time through listDebounce.

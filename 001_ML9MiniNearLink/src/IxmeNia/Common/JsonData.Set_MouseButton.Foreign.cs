@@ -1,7 +1,8 @@
-// Left out of the build (see README): JsonData.Set_MouseButton as it stood in JsonData.3.cs. Its
-// body drives another program's NearLink protocol (NearLinkApi, JsonTool, Binding_Key, Key, Empty,
-// MchPage20, Communication, Configs.MouseButton), whose classes exist nowhere in this tree;
-// JsonData.3.cs now hands the buttons to this folder's own sender, SetKey.
+// Left out of the build (see README): JsonData.Set_MouseButton as it stood in
+// JsonData.DefaultPerformanceAndSetButtons.cs. Its body drives another program's NearLink protocol
+// (NearLinkApi, JsonTool, Binding_Key, Key, Empty, MchPage20, Communication, Configs.MouseButton),
+// whose classes exist nowhere in this tree; that file now hands the buttons to this folder's own
+// sender, SetKey.
 using IxmeNia.Base;
 using IxmeNia.Core.Models;
 using IxmeNia.Core.Services;
