@@ -1,5 +1,5 @@
 // Stand-in for the Aliyun OSS object-storage SDK and its server, which can't be had here.
-// It keeps only the types and members that 003_osshelper calls and does their work on a
+// It keeps only the types and members that osshelper calls and does their work on a
 // local folder: the endpoint names the folder, each bucket is a subfolder and each object a
 // file at its key ("docs/a.txt" is the file docs/a.txt inside the bucket's folder).
 using System;
