@@ -29,9 +29,7 @@ namespace ML903SNearLink.Common
                     string completeData = "";
                     int codeCount = 0;
                     List<string> errors = new List<string>();
-                    int num;
-                    num = codeCount;
-                    codeCount = num + 1;
+                    codeCount++;
                     string dpis = (Config.Configs.Param.dpiIndex + 1).ToString().PadLeft(2, '0');
                     string colorIndex = "";
                     string colors = "";
@@ -86,16 +84,10 @@ namespace ML903SNearLink.Common
                     // With seven slots, dpis is 2+28+2+14+42 = 88 hex characters, or 44 bytes, so
                     // its length byte is 0x2C.
                     dpis = dpis + "00" + colorIndex + colors;
-                    string completeData2 = completeData;
-                    string text4 = "44";
-                    num = dpis.Length / 2;
-                    text4 = completeData2 + text4 + num.ToString("X2");
-                    completeData = text4 + dpis;
+                    completeData += "44" + (dpis.Length / 2).ToString("X2") + dpis;
                     // The frame is the sub-command count, then the byte length of the rest, then
                     // the "44" sub-command with its own length.
-                    string text3 = codeCount.ToString("X2");
-                    num = completeData.Length / 2;
-                    string data = text3 + num.ToString("X2") + completeData;
+                    string data = codeCount.ToString("X2") + (completeData.Length / 2).ToString("X2") + completeData;
                     ML9Driver.LogHelper.logInfo("performance - code: " + data);
                     // Each hex pair becomes one byte. The length cast to byte assumes the frame is
                     // at most 255 bytes.
@@ -118,8 +110,7 @@ namespace ML903SNearLink.Common
                     // The second report counts its own sub-commands: lift-off, debounce, rate,
                     // battery light and wake-up, so it sends 05.
                     codeCount = 0;
-                    num = codeCount;
-                    codeCount = num + 1;
+                    codeCount++;
                     string sLod = "01";
                     int lod = Config.Configs.Param.lodIndex;
                     // Any lod index above zero selects "02"; zero or less selects "01".
@@ -127,11 +118,8 @@ namespace ML903SNearLink.Common
                     {
                         sLod = "02";
                     }
-                    string completeData3 = completeData;
-                    string text = "4C03";
-                    completeData = completeData3 + text + sLod;
-                    num = codeCount;
-                    codeCount = num + 1;
+                    completeData += "4C03" + sLod;
+                    codeCount++;
                     int debounceId = Config.Configs.Param.debounceIndex;
                     // Debounce indexes outside 0..2 fall back to 1, which keeps the listDebounce
                     // lookup within 0..2.
@@ -140,8 +128,7 @@ namespace ML903SNearLink.Common
                         debounceId = 1;
                     }
                     completeData += string.Format(@"4E03{0:X2}", listDebounce[debounceId]);
-                    num = codeCount;
-                    codeCount = num + 1;
+                    codeCount++;
                     int rate = Config.Configs.Param.rateIndex;
                     // -1 maps to 2, which then becomes 3. Indexes of 1 and above shift up by one,
                     // so 0 sends 0 and 1 is never sent.
@@ -151,12 +138,10 @@ namespace ML903SNearLink.Common
                     }
                     if (rate >= 1)
                     {
-                        num = rate;
-                        rate = num + 1;
+                        rate++;
                     }
                     completeData += string.Format(@"4003{0:X2}", rate);
-                    num = codeCount;
-                    codeCount = num + 1;
+                    codeCount++;
                     int led = Config.Configs.Param.batteryLed;
                     int send;
                     // The battery light value is inverted: 1 sends 0, and anything else sends 1.
@@ -169,8 +154,7 @@ namespace ML903SNearLink.Common
                         send = 1;
                     }
                     completeData += @"07050301" + send.ToString("X2");
-                    num = codeCount;
-                    codeCount = num + 1;
+                    codeCount++;
                     int wakeUp = Config.Configs.Param.wakeUp;
                     completeData += @"42080000000000" + wakeUp.ToString("X2");
                     data = string.Format(@"{0}{1:X2}{2}", codeCount.ToString("X2"), completeData.Length / 2, completeData);
