@@ -15,18 +15,17 @@ namespace TorroBex
         {
             if (this.button_select.Tag != null)
             {
-                string str = this.button_select.Tag.ToString();
+                string tag = this.button_select.Tag.ToString();
                 // Starts as the button's current caption, so for an unmatched tag (e.g. "4" or
                 // "5") KeySet still receives the shown text while no stored entry is reset.
-                string str2 = ((TextBlock)this.button_select.Content).Text;
+                string caption = ((TextBlock)this.button_select.Content).Text;
                 // Tags map to entries: "1" left, "2" right, "3" wheel_click, "6" key_5, "7" key_4,
                 // "8" dpi_key. Other values fall through all branches.
-                bool flag = str == "1";
-                if (flag)
+                if (tag == "1")
                 {
                     // default_title is cast to string for the caption but assigned uncast to
                     // title, so both hold the same stored default.
-                    str2 = (string)Common.Config.Configs.Param.left.default_title;
+                    caption = (string)Common.Config.Configs.Param.left.default_title;
                     Common.Config.Configs.Param.left.title = Common.Config.Configs.Param.left.default_title;
                     // The code reset here must stay equal to the "ffffff" passed to KeySet below,
                     // or the stored config and the applied setting disagree.
@@ -41,10 +40,9 @@ namespace TorroBex
                 }
                 else
                 {
-                    bool flag2 = str == "2";
-                    if (flag2)
+                    if (tag == "2")
                     {
-                        str2 = (string)Common.Config.Configs.Param.right.default_title;
+                        caption = (string)Common.Config.Configs.Param.right.default_title;
                         Common.Config.Configs.Param.right.title = Common.Config.Configs.Param.right.default_title;
                         Common.Config.Configs.Param.right.code = "ffffff";
                         Common.Config.Configs.Param.right.macro_id = "";
@@ -55,10 +53,9 @@ namespace TorroBex
                     }
                     else
                     {
-                        bool flag3 = str == "3";
-                        if (flag3)
+                        if (tag == "3")
                         {
-                            str2 = (string)Common.Config.Configs.Param.wheel_click.default_title;
+                            caption = (string)Common.Config.Configs.Param.wheel_click.default_title;
                             Common.Config.Configs.Param.wheel_click.title = Common.Config.Configs.Param.wheel_click.default_title;
                             Common.Config.Configs.Param.wheel_click.code = "ffffff";
                             Common.Config.Configs.Param.wheel_click.macro_id = "";
@@ -69,10 +66,9 @@ namespace TorroBex
                         }
                         else
                         {
-                            bool flag4 = str == "6";
-                            if (flag4)
+                            if (tag == "6")
                             {
-                                str2 = (string)Common.Config.Configs.Param.key_5.default_title;
+                                caption = (string)Common.Config.Configs.Param.key_5.default_title;
                                 Common.Config.Configs.Param.key_5.title = Common.Config.Configs.Param.key_5.default_title;
                                 Common.Config.Configs.Param.key_5.code = "ffffff";
                                 Common.Config.Configs.Param.key_5.macro_id = "";
@@ -83,10 +79,9 @@ namespace TorroBex
                             }
                             else
                             {
-                                bool flag5 = str == "7";
-                                if (flag5)
+                                if (tag == "7")
                                 {
-                                    str2 = (string)Common.Config.Configs.Param.key_4.default_title;
+                                    caption = (string)Common.Config.Configs.Param.key_4.default_title;
                                     Common.Config.Configs.Param.key_4.title = Common.Config.Configs.Param.key_4.default_title;
                                     Common.Config.Configs.Param.key_4.code = "ffffff";
                                     Common.Config.Configs.Param.key_4.macro_id = "";
@@ -97,10 +92,9 @@ namespace TorroBex
                                 }
                                 else
                                 {
-                                    bool flag6 = str == "8";
-                                    if (flag6)
+                                    if (tag == "8")
                                     {
-                                        str2 = (string)Common.Config.Configs.Param.dpi_key.default_title;
+                                        caption = (string)Common.Config.Configs.Param.dpi_key.default_title;
                                         Common.Config.Configs.Param.dpi_key.title = Common.Config.Configs.Param.dpi_key.default_title;
                                         Common.Config.Configs.Param.dpi_key.code = "ffffff";
                                         Common.Config.Configs.Param.dpi_key.macro_id = "";
@@ -116,7 +110,7 @@ namespace TorroBex
                 }
                 // Runs for every non-null tag, matched or not. The remaining fields are passed
                 // empty, matching the cleared macro, message and preset values.
-                this.KeySet(str2, "ffffff", "", "", "", "", "");
+                this.KeySet(caption, "ffffff", "", "", "", "", "");
             }
         }
     }

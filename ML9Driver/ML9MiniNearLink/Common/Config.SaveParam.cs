@@ -15,8 +15,7 @@ namespace ML9MiniNearLink.Common
         /// </summary>
         public static void SaveParam(string tag, string file = "")
         {
-            bool flag = tag == "pagebutton";
-            if (flag)
+            if (tag == "pagebutton")
             {
                 Config.user.left = Config.Configs.Param.left;
                 Config.user.right = Config.Configs.Param.right;
@@ -30,8 +29,7 @@ namespace ML9MiniNearLink.Common
             }
             else
             {
-                bool flag3 = tag == "mousemacro";
-                if (flag3)
+                if (tag == "mousemacro")
                 {
                     // Assigns the reference, so for a reference type user and Param share one
                     // object afterwards.
@@ -39,8 +37,7 @@ namespace ML9MiniNearLink.Common
                 }
                 else
                 {
-                    bool flag5 = tag == "mousesensitys";
-                    if (flag5)
+                    if (tag == "mousesensitys")
                     {
                         // The sensitivity tag also carries polling rate, DPI, lift-off, battery
                         // LED, debounce and level indices, so all of them are saved together.
@@ -54,8 +51,7 @@ namespace ML9MiniNearLink.Common
                     }
                     else
                     {
-                        bool flag7 = tag == "presettext";
-                        if (flag7)
+                        if (tag == "presettext")
                         {
                             Config.user.mousepresettext = Config.Configs.Param.mousepresettext;
                         }
