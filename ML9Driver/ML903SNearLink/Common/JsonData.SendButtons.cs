@@ -59,13 +59,13 @@ namespace ML903SNearLink.Common
                 Config.SaveParam("pagebutton", "");
 
                 string keyResult = "";
-                ushort num2 = 0;
+                ushort entryCount = 0;
                 byte set_mt_index = 0;
 
                 List<string> errors = new List<string>();
 
                 byte[] key_items = new byte[64];
-                bool flag = false;
+                bool leftRightWritten = false;
 
                 string text = "";
                 ushort key_items_length = 0;
@@ -75,7 +75,7 @@ namespace ML903SNearLink.Common
                 string rightTitle = ML9Driver.Universal.LanguageString(Config.Configs.Param.right.title.ToString()) ?? Config.Configs.Param.right.title.ToString();
 
                 // With swap enabled, only a full swap (left shows right, right shows left) writes
-                // the swap on entry plus left/right reset entries. num2 counts these as 3 entries.
+                // the swap on entry plus left/right reset entries, counted as 3 entries.
                 if ((bool)Config.Configs.Param.interchange.ToObject<bool>())
                 {
                     bool rightswap = leftTitle == ML9Driver.Universal.LanguageString("button_right");
@@ -83,14 +83,14 @@ namespace ML903SNearLink.Common
 
                     if (rightswap & leftswap)
                     {
-                        num2 += (ushort)3;
+                        entryCount += 3;
                         keyResult += "460301";
 
                         keyResult += "480801ffffff0000"; // 按键1交换，高亮部分必须重复
                         keyResult += "480802ffffff0000";
                         // left and right are already in the packet, so the main loop skips them
                         // when this is set.
-                        flag = true;
+                        leftRightWritten = true;
                     }
                 }
                 else
@@ -101,13 +101,13 @@ namespace ML903SNearLink.Common
                     && rightTitle == ML9Driver.Universal.LanguageString("button_right")
                     )
                     {
-                        num2 += (ushort)3;
+                        entryCount += 3;
                         keyResult += "460300";  // 按键1交换，高亮部分必须重复
 
                         keyResult += "480801ffffff0000"; // 按键1交换，高亮部分必须重复
                         keyResult += "480802ffffff0000";
                         // Same as the swap branch: the main loop will skip left and right.
-                        flag = true;
+                        leftRightWritten = true;
                     }
                 }
 
@@ -146,14 +146,14 @@ namespace ML903SNearLink.Common
                                     // 16 bits.
                                     if (datas[5].Length == 6)
                                     {
-                                        // num4 为延迟时间
-                                        int num4 = int.Parse(datas[1].Replace("ms", ""));
+                                        // delay 为延迟时间
+                                        int delay = int.Parse(datas[1].Replace("ms", ""));
 
-                                        String text5 = Convert.ToString(num4, 16).PadLeft(4, '0');
+                                        String delayHex = Convert.ToString(delay, 16).PadLeft(4, '0');
 
-                                        string text2 = datas[5].Trim();
+                                        string keyCode = datas[5].Trim();
 
-                                        string keycodeorfunc_text = text2 + text5.Substring(2, 2) + text5.Substring(0, 2);
+                                        string keycodeorfunc_text = keyCode + delayHex.Substring(2, 2) + delayHex.Substring(0, 2);
 
                                         macro_item.Append(keycodeorfunc_text);
                                     }
@@ -164,14 +164,12 @@ namespace ML903SNearLink.Common
                                         {
                                             continue;
                                         }
-                                        int num3 = 0;
-
-                                        // num3 为延迟时间
-                                        num3 = int.Parse(datas[1].Replace("ms", ""));
+                                        // delay 为延迟时间
+                                        int delay = int.Parse(datas[1].Replace("ms", ""));
 
                                         // Otherwise the code is numeric, and "↓" marks a press
                                         // rather than a release.
-                                        string macrocodeorfunc_text = ML9Driver.HidMouseList.GetMacroCode(int.Parse(datas[5]), datas[3] == "↓", num3);
+                                        string macrocodeorfunc_text = ML9Driver.HidMouseList.GetMacroCode(int.Parse(datas[5]), datas[3] == "↓", delay);
 
                                         macro_item.Append(macrocodeorfunc_text);
                                     }
@@ -294,9 +292,9 @@ namespace ML903SNearLink.Common
                             array[i / 2] = Convert.ToByte(code.Substring(i, 2), 16);
                         }
                         // Key numbers on the device are one-based, so index j is sent as j + 1.
-                        int num9 = ML9Driver.HidMouseList.SetKeymap(deviceId, (byte)(j + 1), (byte)array.Length, array);
+                        int keymapResult = ML9Driver.HidMouseList.SetKeymap(deviceId, (byte)(j + 1), (byte)array.Length, array);
 
-                        ML9Driver.LogHelper.logInfo(string.Format("宏 - result = key_set: {0}", num9));
+                        ML9Driver.LogHelper.logInfo(string.Format("宏 - result = key_set: {0}", keymapResult));
 
                         await System.Threading.Tasks.Task.Delay(Config.intervalSetDevice);
 
@@ -304,12 +302,12 @@ namespace ML903SNearLink.Common
                     }
 
                     // Skips left and right because they were already added by the swap block.
-                    if (flag && (keys[j].Equals("left") || keys[j].Equals("right")))
+                    if (leftRightWritten && (keys[j].Equals("left") || keys[j].Equals("right")))
                     {
                         continue;
                     }
-                    // num2 counts the entries in the combined packet.
-                    num2++;
+                    // entryCount counts the entries in the combined packet.
+                    entryCount++;
 
                     // A key left at its default code is sent as "ffffff", the same value the swap
                     // block uses for reset entries.
@@ -332,25 +330,25 @@ namespace ML903SNearLink.Common
 
                 // For example, a full swap alone gives 3 bytes plus two 8-byte entries, which is
                 // 19 bytes, so the packet starts "0313".
-                text = num2.ToString("X2") + key_items_length.ToString("X2") + keyResult;
+                text = entryCount.ToString("X2") + key_items_length.ToString("X2") + keyResult;
 
                 ML9Driver.LogHelper.logInfo("key - code: " + text);
 
-                byte[] sendkeydata3 = new byte[text.Length / 2];
+                byte[] sendData = new byte[text.Length / 2];
                 for (int i = 0; i < text.Length; i += 2)
                 {
-                    sendkeydata3[i / 2] = Convert.ToByte(text.Substring(i, 2), 16);
+                    sendData[i / 2] = Convert.ToByte(text.Substring(i, 2), 16);
                 }
 
-                int num10 = ML9Driver.HidMouseList.set_vendor_defined(deviceId, (byte)sendkeydata3.Length, sendkeydata3);
+                int sendResult = ML9Driver.HidMouseList.set_vendor_defined(deviceId, (byte)sendData.Length, sendData);
                 // A negative result means the combined packet failed. Individual macro key writes
                 // are only logged.
-                if (num10 < 0)
+                if (sendResult < 0)
                 {
                     errors.Add("按键");
                 }
 
-                ML9Driver.LogHelper.logInfo(string.Format("result = key_set: {0}", num10));
+                ML9Driver.LogHelper.logInfo(string.Format("result = key_set: {0}", sendResult));
 
                 return $"{string.Join(",",errors)}";
             });
