@@ -41,7 +41,7 @@ namespace ML903SNearLink
             {
                 if (e.IsDown)
                 {
-                    bool flag0 = false;
+                    bool isHave = false;
                     foreach (Key i in listSystemKey)
                     {
                         // Keeps only the last three letters of the key name, lowercased, so left
@@ -53,11 +53,11 @@ namespace ML903SNearLink
                         if (i.ToString().ToLower().Contains(s))
                         {
                             //存在了相同的键，不添加，并且退出循环
-                            flag0 = true;
+                            isHave = true;
                             break;
                         }
                     }
-                    if (!flag0)
+                    if (!isHave)
                     {
                         listSystemKey.Add(key);
                     }

@@ -111,10 +111,9 @@ namespace ML903SNearLink
         {
             Button button = (Button)sender;
             string text = button.Tag.ToString();
-            string text2 = text;
             // Tags 3 and 4 have no button on this page; only 1 and 2 are reachable from the
             // markup.
-            switch (text2)
+            switch (text)
             {
                 case "1":
                     // With no profile chosen, only a hint is shown and no dialog opens.

@@ -971,8 +971,8 @@ namespace ML9MiniNearLink
                         // Modifier keys are matched by their last three letters, e.g. "LeftCtrl"
                         // and "RightCtrl" both end in "trl", so only one of a left/right pair is
                         // tracked as held.
-                        string item2 = key.ToString().ToLower().Substring(key.ToString().Length - 3, 3);
-                        if (item.ToString().ToLower().Contains(item2))
+                        string suffix = key.ToString().ToLower().Substring(key.ToString().Length - 3, 3);
+                        if (item.ToString().ToLower().Contains(suffix))
                         {
                             isHave = true;
                             break;

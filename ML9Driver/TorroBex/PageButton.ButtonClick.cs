@@ -70,9 +70,9 @@ namespace TorroBex
                 combo_Macros.Items.Add(macro.title);
             }
             combo_Preset.Items.Clear();
-            foreach (PresetText item1 in JsonData.mousePresetText)
+            foreach (PresetText presetText in JsonData.mousePresetText)
             {
-                combo_Preset.Items.Add(item1.title);
+                combo_Preset.Items.Add(presetText.title);
             }
             curMacroCode = "";
             string code = "";

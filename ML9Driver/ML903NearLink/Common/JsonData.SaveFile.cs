@@ -75,20 +75,20 @@ namespace ML903NearLink.Common
         /// </summary>
         public static bool Save(string file, string valueName, int value)
         {
-            int[] value2 = new int[1] { value };
-            return Save(file, valueName, value2);
+            int[] values = new int[1] { value };
+            return Save(file, valueName, values);
         }
 
         public static bool Save(string file, string valueName, string value)
         {
-            string[] value2 = new string[1] { value };
-            return Save(file, valueName, value2);
+            string[] values = new string[1] { value };
+            return Save(file, valueName, values);
         }
 
         public static bool Save(string file, string valueName, double value)
         {
-            double[] value2 = new double[1] { value };
-            return Save(file, valueName, value2);
+            double[] values = new double[1] { value };
+            return Save(file, valueName, values);
         }
 
         /// <summary>
@@ -130,10 +130,10 @@ namespace ML903NearLink.Common
             {
                 // Writes back the saved bytes, decoded as UTF-8, followed by one extra newline.
                 // The result is false even when this restore succeeds.
-                StreamWriter streamWriter2 = new StreamWriter(file);
-                streamWriter2.Write(new UTF8Encoding().GetString(bytes));
-                streamWriter2.WriteLine();
-                streamWriter2.Close();
+                StreamWriter restoreWriter = new StreamWriter(file);
+                restoreWriter.Write(new UTF8Encoding().GetString(bytes));
+                restoreWriter.WriteLine();
+                restoreWriter.Close();
                 return false;
             }
             return true;
@@ -167,10 +167,10 @@ namespace ML903NearLink.Common
             }
             catch
             {
-                StreamWriter streamWriter2 = new StreamWriter(file);
-                streamWriter2.Write(new UTF8Encoding().GetString(bytes));
-                streamWriter2.WriteLine();
-                streamWriter2.Close();
+                StreamWriter restoreWriter = new StreamWriter(file);
+                restoreWriter.Write(new UTF8Encoding().GetString(bytes));
+                restoreWriter.WriteLine();
+                restoreWriter.Close();
                 return false;
             }
             return true;
@@ -204,10 +204,10 @@ namespace ML903NearLink.Common
             }
             catch
             {
-                StreamWriter streamWriter2 = new StreamWriter(file);
-                streamWriter2.Write(new UTF8Encoding().GetString(bytes));
-                streamWriter2.WriteLine();
-                streamWriter2.Close();
+                StreamWriter restoreWriter = new StreamWriter(file);
+                restoreWriter.Write(new UTF8Encoding().GetString(bytes));
+                restoreWriter.WriteLine();
+                restoreWriter.Close();
                 return false;
             }
             return true;

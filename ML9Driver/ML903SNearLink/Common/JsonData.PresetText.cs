@@ -32,11 +32,11 @@ namespace ML903SNearLink.Common
             if (mousePresetText != null)
             {
                 ObservableCollection<Dictionary<string, object>> observableCollection = new ObservableCollection<Dictionary<string, object>>();
-                foreach (PresetText item2 in mousePresetText)
+                foreach (PresetText presetText in mousePresetText)
                 {
                     // Every public property becomes a key named after it, so the saved JSON keys
                     // follow the PresetText property names that loading reads back.
-                    Dictionary<string, object> item = item2.GetType().GetProperties().ToDictionary((PropertyInfo q) => q.Name, (PropertyInfo q) => q.GetValue(item2));
+                    Dictionary<string, object> item = presetText.GetType().GetProperties().ToDictionary((PropertyInfo q) => q.Name, (PropertyInfo q) => q.GetValue(presetText));
                     observableCollection.Add(item);
                 }
 

@@ -29,12 +29,12 @@ namespace TorroBex.Common
                 observableCollection = new ObservableCollection<Dictionary<string, object>>();
                 for (int i = 0; i < array.Length; i++)
                 {
-                    string[] array2 = array[i].Split(',');
+                    string[] parms = array[i].Split(',');
                     MouseSensity mouseSensity = new MouseSensity();
                     mouseSensity.lv = (i + 1).ToString();
                     mouseSensity.title = Universal.LanguageString("performance_level") + " " + mouseSensity.lv;
-                    mouseSensity.value = array2[0];
-                    mouseSensity.color = "#" + array2[1];
+                    mouseSensity.value = parms[0];
+                    mouseSensity.color = "#" + parms[1];
                     // Each level is stored as a name-to-value map of its public properties, the
                     // same form Set_MouseSensity writes.
                     Dictionary<string, object> item = mouseSensity.GetType().GetProperties().ToDictionary((PropertyInfo q) => q.Name, (PropertyInfo q) => q.GetValue(mouseSensity));
@@ -116,9 +116,9 @@ namespace TorroBex.Common
                 if (item.Value?.GetType() == typeof(JArray))
                 {
                     List<string> list = new List<string>();
-                    foreach (JToken item2 in (JArray)item.Value)
+                    foreach (JToken token in (JArray)item.Value)
                     {
-                        list.Add(item2.ToString());
+                        list.Add(token.ToString());
                     }
                     value = list.ToArray();
                 }
@@ -161,8 +161,8 @@ namespace TorroBex.Common
                 ObservableCollection<Dictionary<string, object>> observableCollection = new ObservableCollection<Dictionary<string, object>>();
                 foreach (Macro item in mouseMacro)
                 {
-                    Dictionary<string, object> item2 = item.GetType().GetProperties().ToDictionary((PropertyInfo q) => q.Name, (PropertyInfo q) => q.GetValue(item));
-                    observableCollection.Add(item2);
+                    Dictionary<string, object> dict = item.GetType().GetProperties().ToDictionary((PropertyInfo q) => q.Name, (PropertyInfo q) => q.GetValue(item));
+                    observableCollection.Add(dict);
                 }
                 Config.Configs.Param.mousemacro = JsonConvert.SerializeObject(observableCollection);
                 Config.SaveParam("mousemacro", "");
