@@ -335,19 +335,6 @@ namespace ML903NearLink
             return fwVer;
         }
 
-        private static int CompareFwVer(string a, string b)
-        {
-            string[] pa = a.Split('.');
-            string[] pb = b.Split('.');
-            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
-            {
-                int x = i < pa.Length ? int.Parse(pa[i]) : 0;
-                int y = i < pb.Length ? int.Parse(pb[i]) : 0;
-                if (x != y) return x.CompareTo(y);
-            }
-            return 0;
-        }
-
         private void Btn_FwUpgrade_Click(object sender, RoutedEventArgs e)
         {
             if (!Config.isOpenMouse)
@@ -356,7 +343,7 @@ namespace ML903NearLink
                                       Universal.LanguageString("tips"), r => { }, MessageBoxWindow.ButtonType.OK);
                 return;
             }
-            bool hasFileNewFw = mouseFileFwVer != "" && CompareFwVer(mouseFileFwVer, Config.CurrentDevice.mainDeviceInfo.ver) > 0;
+            bool hasFileNewFw = mouseFileFwVer != "" && new Version(mouseFileFwVer) > new Version(Config.CurrentDevice.mainDeviceInfo.ver);
             if (!hasFileNewFw)
             {
                 MessageBoxHelper.Info((string)Application.Current.Resources["about_fw_upgrade_unable3"],
@@ -377,7 +364,7 @@ namespace ML903NearLink
 
         private void Btn_DongleUpgrade_Click(object sender, RoutedEventArgs e)
         {
-            bool hasFileNewFw = dongleFileFwVer != "" && CompareFwVer(dongleFileFwVer, Config.CurrentDevice.dongleDeviceInfo.ver) > 0;
+            bool hasFileNewFw = dongleFileFwVer != "" && new Version(dongleFileFwVer) > new Version(Config.CurrentDevice.dongleDeviceInfo.ver);
             if (!hasFileNewFw)
             {
                 MessageBoxHelper.Info(Universal.LanguageString("about_fw_upgrade_unable3"),

@@ -198,25 +198,12 @@ namespace ML903SNearLink
             return fwInfoVer;
         }
 
-        private static int CompareFwVer(string a, string b)
-        {
-            string[] pa = a.Split('.');
-            string[] pb = b.Split('.');
-            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
-            {
-                int x = i < pa.Length ? int.Parse(pa[i]) : 0;
-                int y = i < pb.Length ? int.Parse(pb[i]) : 0;
-                if (x != y) return x.CompareTo(y);
-            }
-            return 0;
-        }
-
         void UpdateMouseFwBtnData()
         {
             bool version_if = false;
             if (mouseFileFwVer != "")
             {
-                version_if = CompareFwVer(mouseFileFwVer, Config.CurrentDevice.mainDeviceInfo.ver) > 0;
+                version_if = new Version(mouseFileFwVer) > new Version(Config.CurrentDevice.mainDeviceInfo.ver);
             }
             if (!version_if)
             {
@@ -247,7 +234,7 @@ namespace ML903SNearLink
             bool version_if = false;
             if (dongleFileFwVer != "")
             {
-                version_if = CompareFwVer(dongleFileFwVer, Config.CurrentDevice.dongleDeviceInfo.ver) > 0;
+                version_if = new Version(dongleFileFwVer) > new Version(Config.CurrentDevice.dongleDeviceInfo.ver);
             }
             if (!version_if)
             {

@@ -190,7 +190,7 @@ namespace TorroBex
                 MessageBoxHelper.Info(string.Format((string)Application.Current.Resources["about_fw_upgrade_unable1"],"\r\n"), Universal.LanguageString("tips"), (a) => { }, MessageBoxWindow.ButtonType.OK);
                 return;
             }
-            if(mouseFileFwVer=="" || CompareVer(mouseFileFwVer, Config.CurrentDevice.mainDeviceInfo.ver) <= 0)
+            if(mouseFileFwVer=="" || new Version(mouseFileFwVer) <= new Version(Config.CurrentDevice.mainDeviceInfo.ver))
             {
                 MessageBoxHelper.Info((string)Application.Current.Resources["about_fw_upgrade_unable3"], Universal.LanguageString("tips"), (a) => { }, MessageBoxWindow.ButtonType.OK);
                 return;
@@ -212,7 +212,7 @@ namespace TorroBex
         {
             // Same rule as the mouse check: the package must be strictly newer than the running
             // dongle firmware.
-            if (dongleFileFwVer == "" || CompareVer(dongleFileFwVer, Config.CurrentDevice.dongleDeviceInfo.ver) <= 0)
+            if (dongleFileFwVer == "" || new Version(dongleFileFwVer) <= new Version(Config.CurrentDevice.dongleDeviceInfo.ver))
             {
                 MessageBoxHelper.Info(Universal.LanguageString("about_fw_upgrade_unable3"), Universal.LanguageString("tips"), (a) => { }, MessageBoxWindow.ButtonType.OK);
                 return;
@@ -224,19 +224,6 @@ namespace TorroBex
                     StartOTA(false);
                 }
             }, MessageBoxWindow.ButtonType.OKCancel);
-        }
-
-        private static int CompareVer(string a, string b)
-        {
-            string[] x = a.Split('.');
-            string[] y = b.Split('.');
-            for (int i = 0; i < Math.Max(x.Length, y.Length); i++)
-            {
-                int m = i < x.Length ? int.Parse(x[i]) : 0;
-                int n = i < y.Length ? int.Parse(y[i]) : 0;
-                if (m != n) return m.CompareTo(n);
-            }
-            return 0;
         }
 
         /// <summary>
