@@ -19,13 +19,13 @@ namespace IxmeNia
             // Left values are copied out before any are overwritten, or the right button would get
             // back its own settings.
             dynamic title = Config.Configs.Param.left.title;
-            string code = Config.Configs.Param.left.code;
-            if (code.StartsWith("06"))
+            string leftCode = Config.Configs.Param.left.code;
+            if (leftCode.StartsWith("06"))
             {
                 // This code is bound for the right button. Only the first three characters are
                 // kept, so "06A15" becomes "06A200". A code shorter than three characters throws
                 // here.
-                code = code.Substring(0, 3) + "200";
+                leftCode = leftCode.Substring(0, 3) + "200";
             }
             dynamic enable = Config.Configs.Param.left.enable;
             dynamic macro_id = Config.Configs.Param.left.macro_id;
@@ -35,13 +35,13 @@ namespace IxmeNia
             dynamic preset_txt = Config.Configs.Param.left.preset_txt;
 
             Config.Configs.Param.left.title = Config.Configs.Param.right.title;
-            string code2 = Config.Configs.Param.right.code;
-            if (code2.StartsWith("06"))
+            string rightCode = Config.Configs.Param.right.code;
+            if (rightCode.StartsWith("06"))
             {
                 // This code is bound for the left button, so "06A15" becomes "06A100".
-                code2 = code2.Substring(0, 3) + "100";
+                rightCode = rightCode.Substring(0, 3) + "100";
             }
-            Config.Configs.Param.left.code = code2;
+            Config.Configs.Param.left.code = rightCode;
             Config.Configs.Param.left.enable = Config.Configs.Param.right.enable;
             Config.Configs.Param.left.macro_id = Config.Configs.Param.right.macro_id;
             Config.Configs.Param.left.macro_loop_count = Config.Configs.Param.right.macro_loop_count;
@@ -50,7 +50,7 @@ namespace IxmeNia
             Config.Configs.Param.left.preset_txt = Config.Configs.Param.right.preset_txt;
 
             Config.Configs.Param.right.title = title;
-            Config.Configs.Param.right.code = code;
+            Config.Configs.Param.right.code = leftCode;
             Config.Configs.Param.right.enable = enable;
             Config.Configs.Param.right.macro_id = macro_id;
             Config.Configs.Param.right.macro_loop_count = macro_loop_count;

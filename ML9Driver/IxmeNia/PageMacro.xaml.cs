@@ -883,12 +883,12 @@ namespace IxmeNia
         {
             // The PreviewTextInput filter does not see Back and Delete, so this key filter lets
             // them through. All other keys except digits are blocked.
-            int V1 = (int)(e.Key);
+            int key = (int)e.Key;
             if (e.Key == Key.Back || e.Key == Key.Delete)  // 删除控制键
             {
                 e.Handled = false;
             }
-            else if ((V1 >= (int)Key.D0 && V1 <= (int)Key.D9) || (V1 >= (int)Key.NumPad0 && V1 <= (int)Key.NumPad9))  // 数值
+            else if ((key >= (int)Key.D0 && key <= (int)Key.D9) || (key >= (int)Key.NumPad0 && key <= (int)Key.NumPad9))  // 数值
             {
                 e.Handled = false;
             }

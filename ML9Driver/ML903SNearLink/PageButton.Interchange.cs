@@ -16,13 +16,13 @@ namespace ML903SNearLink
             // Every left field is copied to locals before the right values overwrite it. Without
             // this, the right button would get its own values back.
             var title = Common.Config.Configs.Param.left.title;
-            string code = Common.Config.Configs.Param.left.code;
+            string leftCode = Common.Config.Configs.Param.left.code;
             // Left codes starting with "06" keep their first three characters and end in "200"
             // once moved to the right button, so "061100" becomes "061200". Anything after the
             // sixth character is dropped.
-            if (code.StartsWith("06"))
+            if (leftCode.StartsWith("06"))
             {
-                code = code.Substring(0, 3) + "200";
+                leftCode = leftCode.Substring(0, 3) + "200";
             }
             var enable = Common.Config.Configs.Param.left.enable;
             var macro_id = Common.Config.Configs.Param.left.macro_id;
@@ -50,7 +50,7 @@ namespace ML903SNearLink
             // These are the left values as read before the overwrite above, so the right code
             // carries the adjusted suffix.
             Common.Config.Configs.Param.right.title = title;
-            Common.Config.Configs.Param.right.code = code;
+            Common.Config.Configs.Param.right.code = leftCode;
             Common.Config.Configs.Param.right.enable = enable;
             Common.Config.Configs.Param.right.macro_id = macro_id;
             Common.Config.Configs.Param.right.macro_loop_count = macro_loop_count;

@@ -555,8 +555,8 @@ namespace ML9Driver
 
                         // get_tlv is asked for each opened device, and its result is only printed
                         // to the console.
-                        int r3 = HidMouseList.get_tlv(deviceId);
-                        System.Console.WriteLine(string.Format("get_tlv result:{0}", r3));
+                        int tlvResult = HidMouseList.get_tlv(deviceId);
+                        System.Console.WriteLine(string.Format("get_tlv result:{0}", tlvResult));
                     }
                 }));
         }

@@ -27,14 +27,14 @@ namespace ML9MiniNearLink {
             dynamic button =Config.Configs;
 
             object title = button.Param.left.title;
-            string codeLeft = button.Param.left.code;
+            string leftCode = button.Param.left.code;
 
             // Left-side "06" codes are rewritten before they move right. Only the first three
             // characters are kept and "200" is appended, so a seven-character code keeps its first
             // three and loses the last four.
-            if (codeLeft.StartsWith("06"))
+            if (leftCode.StartsWith("06"))
             {
-                codeLeft = codeLeft.Substring(0, 3) + "200";
+                leftCode = leftCode.Substring(0, 3) + "200";
             }
 
             object enable = button.Param.left.enable;
@@ -47,16 +47,16 @@ namespace ML9MiniNearLink {
 //左键对应配置文件
             button.Param.left.title = button.Param.right.title;
 
-            string codeRight = button.Param.right.code;
+            string rightCode = button.Param.right.code;
 
             // Mirror of the left rewrite: a right "06" code keeps its first three characters and
             // ends in "100" when moved left.
-            if (codeRight.StartsWith("06"))
+            if (rightCode.StartsWith("06"))
             {
-                codeRight = codeRight.Substring(0, 3) + "100";
+                rightCode = rightCode.Substring(0, 3) + "100";
             }
 
-            button.Param.left.code = codeRight;
+            button.Param.left.code = rightCode;
             button.Param.left.enable = button.Param.right.enable; //是否启用 
             button.Param.left.macro_id = button.Param.right.macro_id;
             button.Param.left.macro_loop_count = button.Param.right.macro_loop_count;
@@ -66,7 +66,7 @@ namespace ML9MiniNearLink {
 
 //右键对应配置文件
             button.Param.right.title = title;
-            button.Param.right.code = codeLeft;
+            button.Param.right.code = leftCode;
             button.Param.right.enable = enable; //是否启用 
             button.Param.right.macro_id = macroId;
             button.Param.right.macro_loop_count = macroLoopCount;

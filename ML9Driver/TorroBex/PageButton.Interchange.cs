@@ -23,13 +23,13 @@ namespace TorroBex
             // The left settings are copied into locals before the left side is overwritten, so the
             // right side can receive them afterwards.
             var title = Config.Configs.Param.left.title;
-            string s = Config.Configs.Param.left.code;
+            string leftCode = Config.Configs.Param.left.code;
             // A code starting with "06" keeps its first three characters and has the rest replaced
             // with "200", so the code moving to the right button points at the right button. For
             // example, "06x100" becomes "06x200".
-            if (s.StartsWith("06"))
+            if (leftCode.StartsWith("06"))
             {
-                s = s.Substring(0, 3) + "200";
+                leftCode = leftCode.Substring(0, 3) + "200";
             }
             var enable = Config.Configs.Param.left.enable;
             var macro_id = Config.Configs.Param.left.macro_id;
@@ -39,14 +39,14 @@ namespace TorroBex
             var preset_txt = Config.Configs.Param.left.preset_txt;
 
             Config.Configs.Param.left.title = Config.Configs.Param.right.title;
-            string r = Config.Configs.Param.right.code;
+            string rightCode = Config.Configs.Param.right.code;
             // This is the mirror of the left-hand rewrite: the code moving to the left button gets
             // "100".
-            if (r.StartsWith("06"))
+            if (rightCode.StartsWith("06"))
             {
-                r = r.Substring(0, 3) + "100";
+                rightCode = rightCode.Substring(0, 3) + "100";
             }
-            Config.Configs.Param.left.code = r;
+            Config.Configs.Param.left.code = rightCode;
             Config.Configs.Param.left.enable = Config.Configs.Param.right.enable;
             Config.Configs.Param.left.macro_id = Config.Configs.Param.right.macro_id;
             Config.Configs.Param.left.macro_loop_count = Config.Configs.Param.right.macro_loop_count;
@@ -57,7 +57,7 @@ namespace TorroBex
             // The right side takes the saved left values, including the code that was already
             // rewritten above.
             Config.Configs.Param.right.title = title;
-            Config.Configs.Param.right.code = s;
+            Config.Configs.Param.right.code = leftCode;
             Config.Configs.Param.right.enable = enable;
             Config.Configs.Param.right.macro_id = macro_id;
             Config.Configs.Param.right.macro_loop_count = macro_loop_count;

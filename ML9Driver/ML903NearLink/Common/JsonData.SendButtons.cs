@@ -140,10 +140,10 @@ namespace ML903NearLink.Common
                             if (array[5].Length == 6)
                             {
                                 intervalTime = int.Parse(array[1].Replace("ms", ""));
-                                string buf2 = Convert.ToString(intervalTime, 16).PadLeft((4), '0');
+                                string intervalHex = Convert.ToString(intervalTime, 16).PadLeft((4), '0');
                                 // The interval is stored low byte first. For example, 300 ms gives
                                 // "012c", which is written as "2c01".
-                                record = array[5].Trim() + buf2.Substring(2, 2) + buf2.Substring(0, 2);
+                                record = array[5].Trim() + intervalHex.Substring(2, 2) + intervalHex.Substring(0, 2);
                             }
                             else if (array[5] == "")
                             {
