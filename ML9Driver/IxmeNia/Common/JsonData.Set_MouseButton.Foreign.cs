@@ -113,31 +113,30 @@ namespace IxmeNia.Common
 
 
                             }
-                            // Runs for every slot, after that slot's type is settled. When the
-                            // left button still has its default mapping, every other slot gets
-                            // value bytes 01/00. The later checks overwrite earlier ones, so with
-                            // all five defaults in place each non-button slot ends up as 10/00.
-                            if (binding_Keys[0].Mapping == "0000000000000001" && i != 0)//左键强制
+                            // Runs for every slot, after that slot's type is settled. A main
+                            // button that still has its default mapping gets its own value bytes
+                            // (left 01/00, right 02/00, ...); the other slots keep theirs.
+                            if (binding_Keys[0].Mapping == "0000000000000001" && i == 0)//左键强制
                             {
                                 binding_Keys[i].Value_0 = "01";
                                 binding_Keys[i].Value_1 = "00";
                             }
-                            if (binding_Keys[1].Mapping == "0000000000000002" && i != 1)//右键强制
+                            if (binding_Keys[1].Mapping == "0000000000000002" && i == 1)//右键强制
                             {
                                 binding_Keys[i].Value_0 = "02";
                                 binding_Keys[i].Value_1 = "00";
                             }
-                            if (binding_Keys[2].Mapping == "0000000000000004" && i != 2)//中键强制
+                            if (binding_Keys[2].Mapping == "0000000000000004" && i == 2)//中键强制
                             {
                                 binding_Keys[i].Value_0 = "04";
                                 binding_Keys[i].Value_1 = "00";
                             }
-                            if (binding_Keys[3].Mapping == "0000000000000008" && i != 3)//后退强制
+                            if (binding_Keys[3].Mapping == "0000000000000008" && i == 3)//后退强制
                             {
                                 binding_Keys[i].Value_0 = "08";
                                 binding_Keys[i].Value_1 = "00";
                             }
-                            if (binding_Keys[4].Mapping == "0000000000000010" && i != 4)//前进强制
+                            if (binding_Keys[4].Mapping == "0000000000000010" && i == 4)//前进强制
                             {
                                 binding_Keys[i].Value_0 = "10";
                                 binding_Keys[i].Value_1 = "00";
@@ -194,10 +193,8 @@ namespace IxmeNia.Common
                                 }
                             }
                         }
-                        // Returns null whether the write succeeded, failed all three attempts or
-                        // was skipped, so callers cannot tell these apart. A non-null result comes
-                        // only from the two messages above or from an exception.
-                        return null;
+                        // All three attempts failed, or the page change did not succeed.
+                        return "写入失败";
                     });
                     return cc.Result;
                 }
